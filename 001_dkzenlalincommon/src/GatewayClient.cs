@@ -37,7 +37,7 @@ namespace dk.zenlalin.common
             DefaultValueHandling = DefaultValueHandling.Ignore,
             Formatting = Newtonsoft.Json.Formatting.Indented
         };
-        private static readonly Dictionary<string, string> CommonHeaders = new Dictionary<string, string> { { "Accept-Encoding", "gzip" }, { "User-Agent", HttpUtils.UserAgent() } };
+        private static readonly Dictionary<string, string> CommonHeaders = new Dictionary<string, string> { { "Accept-Encoding", "gzip" }, { "User-Agent", UserAgent.DetermineUserAgent() } };
         /// <summary>
         /// Copies the common headers and adds the gzip body headers. This set is for requests whose
         /// body comes from StringToGzippedBytes.
@@ -140,7 +140,7 @@ namespace dk.zenlalin.common
             return await request.BaseURL.RemovePath()
                 .AppendPathSegments("api", "peek-document")
                 .SetQueryParam("networkKey", string.IsNullOrWhiteSpace(request.NetworkKey) ? null : request.NetworkKey,
-                    false, NullValueHandling.Remove)
+                    false, Flurl.NullValueHandling.Remove)
                 .WithHeaders(GzipCompressedContentCommonHeaders)
                 .WithHeader("X-SessionId", SessionId)
                 .WithHeader("X-ClientId", GetClientId())
@@ -172,7 +172,7 @@ namespace dk.zenlalin.common
             // Both query values are checked as non-blank above, so neither is ever removed here.
             return await request.BaseURL.RemovePath()
                 .AppendPathSegments("api", "send-document")
-                .SetQueryParams(new { d = request.DocumentId, network = request.NetworkKey }, NullValueHandling.Remove)
+                .SetQueryParams(new { d = request.DocumentId, network = request.NetworkKey }, Flurl.NullValueHandling.Remove)
                 .WithHeaders(GzipCompressedContentCommonHeaders)
                 .WithHeader("X-SessionId", SessionId)
                 .WithHeader("X-ClientId", GetClientId())
