@@ -15,11 +15,8 @@ namespace dk.gov.oiosi.client.ui
     using Sentry;
     using dk.zenlalin.common;
     using dk.zenlalin.edelivery;
-    using dk.zenlalin.edelivery.client;
-    using dk.zenlalin.edelivery.client.configuration;
     using dk.gov.oiosi.client.controls.certificate;
     using dk.gov.oiosi.client.ui.Configuration;
-    using dk.gov.oiosi.client.ui.Configuration.profile;
     using dk.gov.oiosi.client.ui.Errors;
     using dk.gov.oiosi.client.ui.Folders;
     using dk.gov.oiosi.client.ui.Messages;
@@ -27,7 +24,6 @@ namespace dk.gov.oiosi.client.ui
     using dk.gov.oiosi.client.ui.Update;
     using dk.gov.oiosi.configuration;
     using dk.gov.oiosi.exception;
-    using dk.gov.oiosi.logging;
     using dk.gov.oiosi.raspProfile;
     using dk.gov.oiosi.security;
     using dk.gov.oiosi.security.lookup;
@@ -372,7 +368,7 @@ namespace dk.gov.oiosi.client.ui
                 Invalidate();
 
                 // Certificates are checked only on the eDelivery network.
-                if (NetworkHelper.CurrentNetwork.NetworkType == NetworkType.EdeliveryNetwork)
+                if (NetworkHelper.CurrentNetwork.NetworkType == NetworkType.RASP_LOCAL)
                     this.ValidateCertificates(asyncMainExceptionThrownHandler);
             }
             catch (MainException me)
@@ -515,7 +511,7 @@ namespace dk.gov.oiosi.client.ui
                             
                             // The certificate subject becomes the Sentry user id, so later events
                             // are tied to that signature.
-                            SentrySdk.ConfigureScope(scope => { scope.User = new User { Id = certificateSubject }; });
+                            SentrySdk.ConfigureScope(scope => { scope.User = new SentryUser { Id = certificateSubject }; });
                             SentrySdk.CaptureMessage($"Heartbeat with certificate subject: {certificateSubject}");
                         }
                     }

@@ -482,7 +482,7 @@ namespace dk.gov.oiosi.client.Dispatching
                         SendRequest_RASP_LOCAL();
                         break;
 
-                    case NetworkType.GATEWAY:
+                    case NetworkType.GATEWAY_SERVICE:
                         // The gateway send needs the network key returned by the earlier peek.
                         if (this._gatewayPeekDocumentResult?.Network == null)
                             break;
@@ -781,7 +781,7 @@ namespace dk.gov.oiosi.client.Dispatching
                                 continue;
                             }
 
-                        case NetworkType.GATEWAY:
+                        case NetworkType.GATEWAY_SERVICE:
                             try
                             {
                                 // The peek result is kept in a field because SendRequest later

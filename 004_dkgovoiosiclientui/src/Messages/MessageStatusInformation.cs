@@ -157,7 +157,7 @@ namespace dk.gov.oiosi.client.ui.Messages
                 if (metadata != null)
                 {
                     // MEDDELELSEN ER SENDT GENNEM CPR!
-                    if (metadata.NetworkType == NetworkType.CPR)
+                    if (metadata.NetworkType == NetworkType.GATEWAY_SERVICE)
                     {
                         lblRemarksHeader.Enabled = !string.IsNullOrWhiteSpace(_message.ErrorMessage);
                         pnlSignatureValidationProofStatus.Visible = false;

@@ -9,7 +9,6 @@ using dk.gov.oiosi.client.configuration;
 using dk.gov.oiosi.client.Dispatching;
 using dk.gov.oiosi.client.MessageStore.RASP;
 using dk.gov.oiosi.exception;
-using dk.gov.oiosi.logging;
 
 namespace dk.gov.oiosi.client.ui.UIMessageStore
 {
@@ -169,7 +168,7 @@ namespace dk.gov.oiosi.client.ui.UIMessageStore
                         .SendCertificate;
                 // On the trusted network a send certificate with a serial number is required. A
                 // null serial number passes this check, because only a length of zero is rejected.
-                if (currentNetwork.NetworkType == NetworkType.NETWORK_TRUSTED &&
+                if (currentNetwork.NetworkType == NetworkType.RASP_LOCAL &&
                     (sendCertificate == null || sendCertificate.SerialNumber?.Length == 0))
                 {
                     throw new SendingCertificateNotConfiguredException("E-REF01413");
@@ -213,7 +212,7 @@ namespace dk.gov.oiosi.client.ui.UIMessageStore
 
             // Check for special cases where we need to send the received documents again
             // if the documents are dragged to get sent again - flag their message id as well
-            if (targetFolder.Type == UIFolderType.FOLDER && targetFolder.SubType == UIFolderSubType.OUTBOX)
+            if (targetFolder.Type == UIFolder.FolderType.OUTGOING && targetFolder.SubType == UIFolder.FolderSubType.NOTSEND)
                 message.GenerateMessageIdentifier();
 
             // Moving into the outbox gets a fresh message identifier first, so a resend is not
@@ -259,7 +258,7 @@ namespace dk.gov.oiosi.client.ui.UIMessageStore
                 // Same certificate rule as SendMessage, but a trusted network with an empty serial
                 // leaves the handler created yet not started. Failures are reported via
                 // ExceptionThrown instead of thrown.
-                if (NetworkHelper.CurrentNetwork.NetworkType != NetworkType.NETWORK_TRUSTED ||
+                if (NetworkHelper.CurrentNetwork.NetworkType != NetworkType.RASP_LOCAL ||
                     emailConfig.SendCertificate.SerialNumber != "")
                 {
                     _sendingHandler.Start();
@@ -364,13 +363,13 @@ namespace dk.gov.oiosi.client.ui.UIMessageStore
                                     switch (reason)
                                     {
                                         case NagDialogCloseReason.ClickedConfirm:
-                                            eventType = GatewayClient.LogClientEventPayloadEventTypeType.nagScreenConfirm;
+                                            eventType = GatewayClient.LogClientEventPayloadEventTypeType.NAGSCREEN_CONFIRM;
                                             break;
                                         case NagDialogCloseReason.ClickedReject:
-                                            eventType = GatewayClient.LogClientEventPayloadEventTypeType.nagScreenReject;
+                                            eventType = GatewayClient.LogClientEventPayloadEventTypeType.NAGSCREEN_REJECT;
                                             break;
                                         case NagDialogCloseReason.Timeout:
-                                            eventType = GatewayClient.LogClientEventPayloadEventTypeType.nagScreenTimeout;
+                                            eventType = GatewayClient.LogClientEventPayloadEventTypeType.NAGSCREEN_TIMEOUT;
                                             break;
                                         default:
                                             throw new ArgumentOutOfRangeException(nameof(reason), reason, null);
@@ -403,7 +402,16 @@ namespace dk.gov.oiosi.client.ui.UIMessageStore
                                         Uri.TryCreate(closedNagScreen.ConfirmButtonURL.Trim(), UriKind.Absolute, out var confirmUri) &&
                                         (confirmUri.Scheme == Uri.UriSchemeHttp || confirmUri.Scheme == Uri.UriSchemeHttps))
                                     {
-                                        Process.Start(confirmUri.AbsoluteUri);
+                                        // Where no browser can be started (Mono: Win32Exception) the
+                                        // rest of the close handling must still run.
+                                        try
+                                        {
+                                            Process.Start(confirmUri.AbsoluteUri);
+                                        }
+                                        catch (System.ComponentModel.Win32Exception exception)
+                                        {
+                                            Trace.TraceError(exception.Message);
+                                        }
                                     }
 
                                     // Confirming a rejectable screen whitelists it so it does not
@@ -458,7 +466,7 @@ namespace dk.gov.oiosi.client.ui.UIMessageStore
                                 GatewayClient.SessionId,
                                 clientId,
                                 new GatewayClient.LogClientEventPayloadEventType(
-                                    GatewayClient.LogClientEventPayloadEventTypeType.nagScreenDisplayed, senderId)
+                                    GatewayClient.LogClientEventPayloadEventTypeType.SHOW_NAGSCREEN, senderId)
                             ), System.Threading.CancellationToken.None);
                         }
                         catch (Exception exception)

@@ -4,7 +4,6 @@ using System.IO;
 using System.Text;
 using System.Windows.Forms;
 using dk.gov.oiosi.client.MessageStore.RASP;
-using dk.gov.oiosi.client.ui.Properties;
 using dk.gov.oiosi.exception;
 
 namespace dk.gov.oiosi.client.ui.UIMessageStore

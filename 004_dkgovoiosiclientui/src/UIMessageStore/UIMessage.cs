@@ -126,7 +126,7 @@ namespace dk.gov.oiosi.client.ui.UIMessageStore
                 // validation status; others get an empty string.
                 Network network = string.IsNullOrWhiteSpace(Message.Metadata.NetworkKey) ? null : dk.zenlalin.common.Network.Networks.FirstOrDefault(e => e.Key == Message.Metadata.NetworkKey);
 
-                if (network != null && network.NetworkType != NetworkType.Internet)
+                if (network != null && network.NetworkType != NetworkType.RASP_LOCAL)
                 {
                     return "";
                 }

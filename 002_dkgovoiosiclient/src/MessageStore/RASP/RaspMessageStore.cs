@@ -215,7 +215,7 @@ namespace dk.gov.oiosi.client.MessageStore.RASP {
                 _messageStore.InsertGroup(rParent.Group, child.Group);
                 rParent.AddChild(child);
 
-                _folders.Add(name, child);
+                _folders.Add(child.Group, child);
                 FireFolderAddedEvent(child);
 
                 return child;

@@ -8,7 +8,7 @@ using dk.gov.oiosi.client.MessageStore.RASP.Errors;
 using dk.gov.oiosi.exception;
 using dk.gov.oiosi.security;
 using dk.zenlalin.common;
-using dk.gov.oiosi.client.Dispatching.SendingProcess;
+using static dk.gov.oiosi.client.Dispatching.SendingProcess;
 using Newtonsoft.Json;
 
 namespace dk.gov.oiosi.client.MessageStore.RASP {
@@ -470,7 +470,7 @@ namespace dk.gov.oiosi.client.MessageStore.RASP {
         /// <summary>
         /// Gets or sets the strings associated with the metadata that is convertible to XML.
         /// </summary>
-        [XmlElement]
+        [XmlIgnore]
         public List<KeyValuePair<string, string>> CustomProperties {
             get {
                 lock (this.lockObject) {
@@ -496,6 +496,15 @@ namespace dk.gov.oiosi.client.MessageStore.RASP {
 
                 FireMetadataChangedEvent();
             }
+        }
+
+        /// <summary>
+        /// The custom properties as XmlSerializer writes and reads them (KeyValuePair has no setters).
+        /// </summary>
+        [XmlElement("CustomProperties")]
+        public RaspMetadataCustomProperty[] XmlCustomProperties {
+            get => CustomProperties.Select(pair => new RaspMetadataCustomProperty(pair.Key, pair.Value)).ToArray();
+            set => CustomProperties = (value ?? new RaspMetadataCustomProperty[0]).Select(property => new KeyValuePair<string, string>(property.Key, property.Value)).ToList();
         }
 
         /// <summary>

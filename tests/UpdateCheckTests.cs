@@ -1,0 +1,44 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using dk.gov.oiosi.client.ui.Update;
+using Flurl.Http.Testing;
+using Xunit;
+
+namespace tests
+{
+    /// <summary>The update check at start (issue 10); Flurl's HttpTest answers in the gateway's place.</summary>
+    public class UpdateCheckTests
+    {
+        [Fact]
+        public void NewVersionWindowShowsOnlyForAReleasedVersionNewerThanThisOne()
+        {
+            // This client is version 4.2.6 (VersionHelper.AssemblyVersion).
+            Environment.SetEnvironmentVariable("GATEWAY_BASEURL", "http://gateway.test/any/path");
+            Assert.Empty(WindowsShownByCheck("4.2.6.0"));
+            Assert.Empty(WindowsShownByCheck("4.2.5"));
+            Assert.Empty(WindowsShownByCheck("ikke en version"));
+            // Compared as numbers: 10 > 2.
+            Assert.Equal(new[] { "NewVersionForm" }, WindowsShownByCheck("4.10.0"));
+        }
+
+        private static List<string> WindowsShownByCheck(string releasedVersion)
+        {
+            return ConfigurationTests.RunOnSta(() =>
+            {
+                using var http = new HttpTest();
+                http.RespondWith(releasedVersion);
+                using var mainForm = new Form();
+                // Invoke needs the window's handle.
+                _ = mainForm.Handle;
+                new UpdateCheck(mainForm).ShowNewVersionFormIfNewVersionHasBeenReleased();
+
+                var shown = Application.OpenForms.OfType<NewVersionForm>().ToList();
+                shown.ForEach(form => form.Close());
+                http.ShouldHaveCalled("http://gateway.test/api/latest-version").Times(1);
+                return shown.Select(form => form.Name).ToList();
+            });
+        }
+    }
+}
