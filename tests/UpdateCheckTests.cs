@@ -23,22 +23,49 @@ namespace tests
             Assert.Equal(new[] { "NewVersionForm" }, WindowsShownByCheck("4.10.0"));
         }
 
-        private static List<string> WindowsShownByCheck(string releasedVersion)
+        /// <summary>
+        /// Runs the check in an application domain that reads the client's own config file (its
+        /// UpdateCheckPath setting), as the program does.
+        /// </summary>
+        private static string[] WindowsShownByCheck(string releasedVersion)
         {
-            return ConfigurationTests.RunOnSta(() =>
+            var setup = new AppDomainSetup
             {
-                using var http = new HttpTest();
-                http.RespondWith(releasedVersion);
-                using var mainForm = new Form();
-                // Invoke needs the window's handle.
-                _ = mainForm.Handle;
-                new UpdateCheck(mainForm).ShowNewVersionFormIfNewVersionHasBeenReleased();
+                ApplicationBase = AppDomain.CurrentDomain.BaseDirectory,
+                ConfigurationFile = typeof(UpdateCheck).Assembly.Location + ".config"
+            };
+            var domain = AppDomain.CreateDomain("client", null, setup);
+            try
+            {
+                var check = (ClientUpdateCheck)domain.CreateInstanceAndUnwrap(typeof(ClientUpdateCheck).Assembly.FullName, typeof(ClientUpdateCheck).FullName);
+                return check.WindowsShown(releasedVersion);
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
 
-                var shown = Application.OpenForms.OfType<NewVersionForm>().ToList();
-                shown.ForEach(form => form.Close());
-                http.ShouldHaveCalled("http://gateway.test/api/latest-version").Times(1);
-                return shown.Select(form => form.Name).ToList();
-            });
+        public class ClientUpdateCheck : MarshalByRefObject
+        {
+            public string[] WindowsShown(string releasedVersion)
+            {
+                return ConfigurationTests.RunOnSta(() =>
+                {
+                    using var http = new HttpTest();
+                    http.RespondWith(releasedVersion);
+                    using var mainForm = new Form();
+                    // Invoke needs the window's handle.
+                    _ = mainForm.Handle;
+
+                    new UpdateCheck(mainForm).ShowNewVersionFormIfNewVersionHasBeenReleased();
+
+                    var shown = Application.OpenForms.OfType<NewVersionForm>().ToList();
+                    shown.ForEach(form => form.Close());
+                    http.ShouldHaveCalled("http://gateway.test/api/latest-version").Times(1);
+                    return shown.Select(form => form.Name).ToArray();
+                });
+            }
         }
     }
 }

@@ -66,7 +66,9 @@ namespace dk.gov.oiosi.client.ui
                     {
                         error = ex;
                     }
-                    BeginInvoke((MethodInvoker)Close);
+                    // The work may have ended the application (Application.Exit), which already closed the dialog.
+                    if (IsHandleCreated)
+                        BeginInvoke((MethodInvoker)Close);
                 }) { IsBackground = true };
                 thread.SetApartmentState(ApartmentState.STA);
                 thread.Start();

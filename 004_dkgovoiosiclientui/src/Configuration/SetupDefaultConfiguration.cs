@@ -2,18 +2,21 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Security.Cryptography.X509Certificates;
 using dk.zenlalin.common;
 using dk.gov.oiosi.client.configuration;
 using dk.gov.oiosi.client.MessageStore.PersistentStore.FileListener;
 using dk.gov.oiosi.communication.configuration;
 using dk.gov.oiosi.configuration;
 using dk.gov.oiosi.raspProfile;
+using dk.gov.oiosi.security;
 
 namespace dk.gov.oiosi.client.ui.Configuration
 {
     /// <summary>
     /// Writes the client's default configuration: the message store and its insert folder, the
-    /// sending settings, the document types the client takes in and the profile mappings they need.
+    /// sending settings, the document types the client takes in, the profile mappings they need and
+    /// the root certificate of the certificate-based network.
     /// Only what is not set yet is written, so the choices made in the configuration window stay;
     /// the insert folder and automatic sending set in the registry win over the configuration.
     /// </summary>
@@ -51,6 +54,21 @@ namespace dk.gov.oiosi.client.ui.Configuration
             ConfigurationHandlerClient.GetConfigurationSection<SendingProcessConfiguration>();
             SetupDocumentTypes();
             SetupProfileMappings();
+            SetupRootCertificates();
+        }
+
+        /// <summary>
+        /// The root certificate that the certificate-based network's certificates chain to, in the
+        /// machine's root store (the stand-in's is stubs/oiosi/data/oces-root.cer, see README).
+        /// </summary>
+        private void SetupRootCertificates()
+        {
+            var config = ConfigurationHandler.GetConfigurationSection<RootCertificateCollectionConfig>();
+            if (config.RootCertificateCollection.Count == 0)
+            {
+                config.RootCertificateCollection.Add(new RootCertificateLocation { StoreLocation = StoreLocation.LocalMachine, StoreName = StoreName.Root, SerialNumber = "4F43455352303031" });
+                ConfigurationHandler.SaveConfigurationSection(config);
+            }
         }
 
         private void SetupMessageStore()
