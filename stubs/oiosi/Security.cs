@@ -1,6 +1,6 @@
 // Stands in for the outside dk.gov.oiosi library (namespaces dk.gov.oiosi.security, .security.lookup, .security.ldap,
 // .security.oces and .security.revocation), which no registry serves. The LDAP directory and the revocation service
-// are not rebuilt: the directory answers from the certificate files under data/certificates beside this assembly,
+// are not rebuilt: the directory answers from the certificate files under data/certificates in the program's folder,
 // and the revocation check looks at the certificate's validity dates.
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
 // Stands in for the outside dk.gov.oiosi library (namespace dk.gov.oiosi.uddi), which no registry serves.
-// The UDDI registry itself is not rebuilt: the lookup client answers from data/receivers.xml beside this assembly,
+// The UDDI registry itself is not rebuilt: the lookup client answers from data/receivers.xml in the program's folder,
 // each receiver's endpoint path resolved against the GATEWAY_BASEURL environment variable (the stub server).
 using System;
 using System.Collections.Generic;
