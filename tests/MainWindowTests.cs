@@ -36,9 +36,7 @@ namespace tests
                 RootDirectory = new DirectoryInfo(Path.Combine(_root, "store")),
                 TimedFileListenerConfigurations = { new TimedFileListenerConfiguration(new DirectoryInfo(_insert)) }
             });
-            var gateway = new Network("gw", "Gateway", NetworkType.GATEWAY_SERVICE, "http://gateway.test/");
-            TestSupport.SetWhoami(new GatewayClient.WhoamiResult(true, 200,
-                new GatewayClient.WhoamiResultNetworks("gw", new[] { gateway }), null));
+            TestSupport.UseGatewayNetwork();
         }
 
         public void Dispose()

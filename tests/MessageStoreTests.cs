@@ -38,8 +38,7 @@ namespace tests
             });
             new SetupDefaultConfiguration(null).SetupAllSections();
             // A current network, so that the store's sending handler starts (with nothing to send).
-            TestSupport.SetWhoami(new GatewayClient.WhoamiResult(true, 200, new GatewayClient.WhoamiResultNetworks("gw",
-                new[] { new Network("gw", "Gateway", NetworkType.GATEWAY_SERVICE, "http://gateway.test/") }), null));
+            TestSupport.UseGatewayNetwork();
         }
 
         public void Dispose()

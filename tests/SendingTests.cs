@@ -66,8 +66,7 @@ namespace tests
             var network = new GatewayNetwork("GATEWAY_SERVICE", "gw", "Gateway", null);
             http.ForCallsTo("*/api/peek-document*").RespondWithJson(new GatewayPeekDocumentResult(200, true, "Kan sendes", "OK", null, network, null, null));
             http.ForCallsTo("*/api/send-document*").RespondWithJson(new GatewaySendDocumentResult(200, true, "SENT", "Sendt", null, network, "PUB-42", null));
-            TestSupport.SetWhoami(new GatewayClient.WhoamiResult(true, 200, new GatewayClient.WhoamiResultNetworks("gw",
-                new[] { new Network("gw", "Gateway", NetworkType.GATEWAY_SERVICE, "http://gateway.test/") }), null));
+            TestSupport.UseGatewayNetwork();
             var message = Insert("Outbox");
 
             Handler().Send(message.Id);
@@ -113,8 +112,7 @@ namespace tests
         [InlineData(0, 2, "E-REF04022")] // sent off longer ago than Timeout (1 hour)
         public void ResumedMessage_OverTheLimits_IsReturned(uint resendAttempts, int hoursAgo, string errorCode)
         {
-            TestSupport.SetWhoami(new GatewayClient.WhoamiResult(true, 200, new GatewayClient.WhoamiResultNetworks("gw",
-                new[] { new Network("gw", "Gateway", NetworkType.GATEWAY_SERVICE, "http://gateway.test/") }), null));
+            TestSupport.UseGatewayNetwork();
             var message = Insert("Sending", data =>
             {
                 data.ResendAttempts = resendAttempts;

@@ -72,8 +72,7 @@ namespace tests
                 TimedFileListenerConfigurations = { new TimedFileListenerConfiguration(new DirectoryInfo(InsertDirectory)) },
             });
             new SetupDefaultConfiguration(null).SetupAllSections();
-            TestSupport.SetWhoami(new GatewayClient.WhoamiResult(true, 200, new GatewayClient.WhoamiResultNetworks("gw",
-                new[] { new Network("gw", "Gateway", NetworkType.GATEWAY_SERVICE, "http://gateway.test/") }), "http://public.test/"));
+            TestSupport.UseGatewayNetwork("http://public.test/");
         }
 
         public void Dispose()
