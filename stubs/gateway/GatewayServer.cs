@@ -1,6 +1,6 @@
 // Stands in for the document gateway (its licence, whoami, peek-document, send-document and client-event
 // services) and for the receiver endpoint of the certificate-based network. The real licence server is not
-// rebuilt: this one never accepts a licence (whoami 401, peek and send 400), as PLAN.md requires.
+// rebuilt: this one never accepts a licence (whoami 401, peek and send 400).
 using System;
 using System.Collections.Generic;
 using System.IO;

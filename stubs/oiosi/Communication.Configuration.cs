@@ -50,7 +50,7 @@ namespace dk.gov.oiosi.communication.configuration
         {
             if (TryGetDocumentType(id, out var documentType))
                 return documentType;
-            throw new NoDocumentTypeFoundException(new Dictionary<string, string> { { "document", "id " + id } });
+            throw new NoDocumentTypeFoundException(new Dictionary<string, string> { { "document", "id " + id } }, "E-REF09001");
         }
 
         public bool TryGetDocumentType(Guid id, out DocumentTypeConfig documentType)
@@ -62,7 +62,7 @@ namespace dk.gov.oiosi.communication.configuration
 
     public class NoDocumentTypeFoundException : MainException
     {
-        public NoDocumentTypeFoundException(Dictionary<string, string> keywords) : base(Texts.Manager, keywords, "")
+        public NoDocumentTypeFoundException(Dictionary<string, string> keywords, string errorCode) : base(Texts.Manager, keywords, errorCode)
         {
         }
     }

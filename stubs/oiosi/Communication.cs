@@ -41,14 +41,11 @@ namespace dk.gov.oiosi.communication
         {
             RequestUri = requestUri;
             Credentials = credentials;
-            Policy = policy;
         }
 
         public Uri RequestUri { get; }
 
         public Credentials Credentials { get; }
-
-        public SendPolicy Policy { get; }
     }
 
     /// <summary>The answer to a request: the properties the exchange produced (e.g. its signature validation proof).</summary>
@@ -68,7 +65,7 @@ namespace dk.gov.oiosi.communication
                 if (property is T value)
                     return value;
             }
-            throw new KeyNotFoundException("The response holds no property of type " + typeof(T).FullName + ".");
+            throw new KeyNotFoundException("E-REF09002: The response holds no property of type " + typeof(T).FullName + ".");
         }
     }
 }

@@ -15,7 +15,6 @@ namespace dk.gov.oiosi.exception
         public MainException(ResourceManager resourceManager, Dictionary<string, string> keywords, Exception innerException, string errorCode)
             : base(null, innerException)
         {
-            ErrorCode = errorCode;
             Keywords = keywords ?? new Dictionary<string, string>();
             _message = BuildMessage(resourceManager);
         }
@@ -36,8 +35,6 @@ namespace dk.gov.oiosi.exception
         }
 
         private readonly string _message;
-
-        public string ErrorCode { get; }
 
         public Dictionary<string, string> Keywords { get; }
 

@@ -26,7 +26,7 @@ namespace dk.gov.oiosi.raspProfile
         public ProfileMapping GetMapping(string name)
         {
             return ProfileMappings.FirstOrDefault(m => m.Name == name)
-                ?? throw new KeyNotFoundException("No profile mapping named " + name + ".");
+                ?? throw new KeyNotFoundException("E-REF09003: No profile mapping named " + name + ".");
         }
     }
 
@@ -107,12 +107,12 @@ namespace dk.gov.oiosi.raspProfile.communication
             catch (WebException e) when (e.Status == WebExceptionStatus.Timeout)
             {
                 // A request that timed out is a TimeoutException, which the sending process treats as resendable.
-                throw new TimeoutException(e.Message, e);
+                throw new TimeoutException("E-REF09004: " + e.Message, e);
             }
             catch (WebException e) when (e.Status == WebExceptionStatus.ConnectFailure)
             {
                 // An endpoint that cannot be reached is reported as WCF does, which the sending process also resends.
-                throw new System.ServiceModel.EndpointNotFoundException(e.Message, e);
+                throw new System.ServiceModel.EndpointNotFoundException("E-REF09005: " + e.Message, e);
             }
 
             bool validSignature = false;

@@ -136,9 +136,9 @@ namespace dk.gov.oiosi.security
                 { "count", found.Count.ToString() }
             };
             if (found.Count == 0)
-                throw new CertificateLoaderCertificateNotFoundException(keywords);
+                throw new CertificateLoaderCertificateNotFoundException(keywords, "E-REF09006");
             if (found.Count > 1)
-                throw new CertificateLoaderMultipleCertificatesFoundException(keywords);
+                throw new CertificateLoaderMultipleCertificatesFoundException(keywords, "E-REF09007");
             return found[0];
         }
 
@@ -150,14 +150,14 @@ namespace dk.gov.oiosi.security
 
     public class CertificateLoaderCertificateNotFoundException : MainException
     {
-        public CertificateLoaderCertificateNotFoundException(Dictionary<string, string> keywords) : base(Texts.Manager, keywords, "")
+        public CertificateLoaderCertificateNotFoundException(Dictionary<string, string> keywords, string errorCode) : base(Texts.Manager, keywords, errorCode)
         {
         }
     }
 
     public class CertificateLoaderMultipleCertificatesFoundException : MainException
     {
-        public CertificateLoaderMultipleCertificatesFoundException(Dictionary<string, string> keywords) : base(Texts.Manager, keywords, "")
+        public CertificateLoaderMultipleCertificatesFoundException(Dictionary<string, string> keywords, string errorCode) : base(Texts.Manager, keywords, errorCode)
         {
         }
     }
@@ -219,13 +219,13 @@ namespace dk.gov.oiosi.security.ldap
                 if (serialNumber != null && serialNumber == subject.SerialNumber)
                     return certificate;
             }
-            throw new CertificateNotFoundInDirectoryException(new Dictionary<string, string> { { "serialNumber", subject.SerialNumber } });
+            throw new CertificateNotFoundInDirectoryException(new Dictionary<string, string> { { "serialNumber", subject.SerialNumber } }, "E-REF09008");
         }
     }
 
     public class CertificateNotFoundInDirectoryException : MainException
     {
-        public CertificateNotFoundInDirectoryException(Dictionary<string, string> keywords) : base(Texts.Manager, keywords, "")
+        public CertificateNotFoundInDirectoryException(Dictionary<string, string> keywords, string errorCode) : base(Texts.Manager, keywords, errorCode)
         {
         }
     }
@@ -263,15 +263,12 @@ namespace dk.gov.oiosi.security.revocation
 
     public class RevocationCheckInfo
     {
-        public RevocationCheckInfo(RevocationCheckStatus status, DateTime checkTime)
+        public RevocationCheckInfo(RevocationCheckStatus status)
         {
             RevocationCheckStatus = status;
-            CheckTime = checkTime;
         }
 
         public RevocationCheckStatus RevocationCheckStatus { get; }
-
-        public DateTime CheckTime { get; }
     }
 
     public interface IRevocationLookup
@@ -296,7 +293,7 @@ namespace dk.gov.oiosi.security.revocation
             RevocationCheckStatus status = now < certificate.NotBefore ? RevocationCheckStatus.NotYetValid
                 : now > certificate.NotAfter ? RevocationCheckStatus.Expired
                 : RevocationCheckStatus.CheckOk;
-            return new RevocationCheckInfo(status, now);
+            return new RevocationCheckInfo(status);
         }
     }
 }

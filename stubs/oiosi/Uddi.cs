@@ -67,17 +67,15 @@ namespace dk.gov.oiosi.uddi
 
     public class UddiLookupResponse
     {
-        public UddiLookupResponse(Identifier endpointKey, EndpointAddress endpointAddress, CertificateSubject certificateSubjectSerialNumber,
+        public UddiLookupResponse(EndpointAddress endpointAddress, CertificateSubject certificateSubjectSerialNumber,
             DateTime activationDate, DateTime expirationDate)
         {
-            EndpointKey = endpointKey;
             EndpointAddress = endpointAddress;
             CertificateSubjectSerialNumber = certificateSubjectSerialNumber;
             ActivationDate = activationDate;
             ExpirationDate = expirationDate;
         }
 
-        public Identifier EndpointKey { get; }
         public EndpointAddress EndpointAddress { get; }
         public CertificateSubject CertificateSubjectSerialNumber { get; }
         public DateTime ActivationDate { get; }
@@ -112,7 +110,7 @@ namespace dk.gov.oiosi.uddi
         {
             string baseUrl = Environment.GetEnvironmentVariable("GATEWAY_BASEURL");
             if (string.IsNullOrEmpty(baseUrl))
-                throw new InvalidOperationException("GATEWAY_BASEURL is not set: the receivers' endpoints cannot be resolved.");
+                throw new InvalidOperationException("E-REF09009: GATEWAY_BASEURL is not set: the receivers' endpoints cannot be resolved.");
 
             var result = new List<UddiLookupResponse>();
             if (!lookupParameters.EndpointAddressTypeCodes.Contains(EndpointAddressTypeCode.OIOSI_V1_HTTP))
@@ -136,7 +134,6 @@ namespace dk.gov.oiosi.uddi
                     continue;
 
                 result.Add(new UddiLookupResponse(
-                    new Identifier(keyType, key.Value.Trim()),
                     new EndpointAddressHttp(new Uri(new Uri(baseUrl), ((string)receiver.Element("EndpointPath")).Trim())),
                     new CertificateSubject("SERIALNUMBER=" + ((string)receiver.Element("CertificateSubjectSerialNumber")).Trim()),
                     DateTime.Parse((string)receiver.Element("ActivationDate"), CultureInfo.InvariantCulture, DateTimeStyles.AssumeLocal),

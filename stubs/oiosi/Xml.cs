@@ -24,7 +24,7 @@ namespace dk.gov.oiosi.xml.documentType
                 throw new NoDocumentTypeFoundException(new Dictionary<string, string>
                 {
                     { "document", "root element " + root?.LocalName + " in namespace " + root?.NamespaceURI }
-                });
+                }, "E-REF09010");
             }
             return found;
         }
@@ -48,9 +48,9 @@ namespace dk.gov.oiosi.xml.xpath
                 return System.Convert.ToString(result, CultureInfo.InvariantCulture);
 
             if (nodes.Count == 0)
-                throw new NoXPathResultsException(xpath);
+                throw new NoXPathResultsException(xpath, "E-REF09011");
             if (nodes.Count > 1)
-                throw new TooManyXpathResultsException(xpath, nodes.Count);
+                throw new TooManyXpathResultsException(xpath, nodes.Count, "E-REF09012");
             nodes.MoveNext();
             return nodes.Current.Value;
         }
@@ -58,16 +58,16 @@ namespace dk.gov.oiosi.xml.xpath
 
     public class NoXPathResultsException : MainException
     {
-        public NoXPathResultsException(string xpath)
-            : base(Texts.Manager, new Dictionary<string, string> { { "xpath", xpath } }, "")
+        public NoXPathResultsException(string xpath, string errorCode)
+            : base(Texts.Manager, new Dictionary<string, string> { { "xpath", xpath } }, errorCode)
         {
         }
     }
 
     public class TooManyXpathResultsException : MainException
     {
-        public TooManyXpathResultsException(string xpath, int count)
-            : base(Texts.Manager, new Dictionary<string, string> { { "xpath", xpath }, { "count", count.ToString(CultureInfo.InvariantCulture) } }, "")
+        public TooManyXpathResultsException(string xpath, int count, string errorCode)
+            : base(Texts.Manager, new Dictionary<string, string> { { "xpath", xpath }, { "count", count.ToString(CultureInfo.InvariantCulture) } }, errorCode)
         {
         }
     }

@@ -53,7 +53,7 @@ namespace dk.gov.oiosi.client.Dispatching
         public void Send(Guid id)
         {
             IFileSystemMetadata<RaspMetadata> metadata = this.innerStore.GetMessages(candidate => candidate.Id == id).FirstOrDefault()
-                ?? throw new ArgumentException("Beskeden med id " + id + " findes ikke i lageret", nameof(id));
+                ?? throw new ArgumentException("E-REF04024: Beskeden med id " + id + " findes ikke i lageret", nameof(id));
             lock (this.processes)
             {
                 if (this.processes.ContainsKey(id))

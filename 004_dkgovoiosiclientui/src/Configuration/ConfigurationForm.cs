@@ -11,14 +11,12 @@ using dk.gov.oiosi.exception;
 namespace dk.gov.oiosi.client.ui.Configuration
 {
     /// <summary>
-    /// The configuration window: the send certificate, the insert folder, whether documents put
-    /// there are sent at once, and the resend and time limits of sending. OK saves the settings,
-    /// Annuller leaves them.
+    /// The configuration window: the send certificate, the insert folder and whether documents put
+    /// there are sent at once. OK saves the settings, Annuller leaves them.
     /// </summary>
     public class ConfigurationForm : Form
     {
         private RaspMessageStoreConfiguration _raspMessageStoreConfiguration;
-        private SendingProcessConfiguration _sendingProcessConfiguration;
 
         private GroupBox gbCertificate;
         private ConfigurationCertificatesPart configurationCertificatesPart;
@@ -27,15 +25,6 @@ namespace dk.gov.oiosi.client.ui.Configuration
         private TextBox txtInsertDirectory;
         private Button btnBrowse;
         private CheckBox chkAutoSendOnInsert;
-        private GroupBox gbSending;
-        private Label lblMaxResendCount;
-        private NumericUpDown nudMaxResendCount;
-        private Label lblResendingIntervalInitial;
-        private NumericUpDown nudResendingIntervalInitial;
-        private Label lblMaxResendingInterval;
-        private NumericUpDown nudMaxResendingInterval;
-        private Label lblTimeout;
-        private NumericUpDown nudTimeout;
         private Label lblDisabled;
         private Button btnOk;
         private Button btnCancel;
@@ -60,12 +49,6 @@ namespace dk.gov.oiosi.client.ui.Configuration
                 if (_raspMessageStoreConfiguration.TimedFileListenerConfigurations.Count > 0)
                     txtInsertDirectory.Text = _raspMessageStoreConfiguration.TimedFileListenerConfigurations[0].ListenDirectory?.FullName;
                 chkAutoSendOnInsert.Checked = _raspMessageStoreConfiguration.AutoSendOnInsert;
-
-                _sendingProcessConfiguration = ConfigurationHandlerClient.GetConfigurationSection<SendingProcessConfiguration>();
-                nudMaxResendCount.Value = _sendingProcessConfiguration.MaxResendCount;
-                nudResendingIntervalInitial.Value = _sendingProcessConfiguration.ResendingIntervalInitialInSeconds;
-                nudMaxResendingInterval.Value = _sendingProcessConfiguration.MaxResendingIntervalInSeconds;
-                nudTimeout.Value = (decimal)_sendingProcessConfiguration.Timeout.TotalHours;
             }
             catch (MainException mainException)
             {
@@ -80,7 +63,6 @@ namespace dk.gov.oiosi.client.ui.Configuration
             {
                 gbCertificate.Enabled = false;
                 gbInsertDirectory.Enabled = false;
-                gbSending.Enabled = false;
                 btnOk.Enabled = false;
                 lblDisabled.Visible = true;
             }
@@ -116,12 +98,6 @@ namespace dk.gov.oiosi.client.ui.Configuration
                 _raspMessageStoreConfiguration.AutoSendOnInsert = chkAutoSendOnInsert.Checked;
                 ConfigurationHandlerClient.SaveConfigurationSection(_raspMessageStoreConfiguration);
 
-                _sendingProcessConfiguration.MaxResendCount = (int)nudMaxResendCount.Value;
-                _sendingProcessConfiguration.ResendingIntervalInitialInSeconds = (int)nudResendingIntervalInitial.Value;
-                _sendingProcessConfiguration.MaxResendingIntervalInSeconds = (int)nudMaxResendingInterval.Value;
-                _sendingProcessConfiguration.Timeout = TimeSpan.FromHours((double)nudTimeout.Value);
-                ConfigurationHandlerClient.SaveConfigurationSection(_sendingProcessConfiguration);
-
                 configurationCertificatesPart.Save();
             }
             catch (Exception ex)
@@ -143,25 +119,11 @@ namespace dk.gov.oiosi.client.ui.Configuration
             this.txtInsertDirectory = new TextBox();
             this.btnBrowse = new Button();
             this.chkAutoSendOnInsert = new CheckBox();
-            this.gbSending = new GroupBox();
-            this.lblMaxResendCount = new Label();
-            this.nudMaxResendCount = new NumericUpDown();
-            this.lblResendingIntervalInitial = new Label();
-            this.nudResendingIntervalInitial = new NumericUpDown();
-            this.lblMaxResendingInterval = new Label();
-            this.nudMaxResendingInterval = new NumericUpDown();
-            this.lblTimeout = new Label();
-            this.nudTimeout = new NumericUpDown();
             this.lblDisabled = new Label();
             this.btnOk = new Button();
             this.btnCancel = new Button();
             this.gbCertificate.SuspendLayout();
             this.gbInsertDirectory.SuspendLayout();
-            this.gbSending.SuspendLayout();
-            ((System.ComponentModel.ISupportInitialize)(this.nudMaxResendCount)).BeginInit();
-            ((System.ComponentModel.ISupportInitialize)(this.nudResendingIntervalInitial)).BeginInit();
-            ((System.ComponentModel.ISupportInitialize)(this.nudMaxResendingInterval)).BeginInit();
-            ((System.ComponentModel.ISupportInitialize)(this.nudTimeout)).BeginInit();
             this.SuspendLayout();
             // 
             // gbCertificate
@@ -231,95 +193,10 @@ namespace dk.gov.oiosi.client.ui.Configuration
             this.chkAutoSendOnInsert.Text = "Afsend dokumenter automatisk, når de indlæses";
             this.chkAutoSendOnInsert.UseVisualStyleBackColor = true;
             // 
-            // gbSending
-            // 
-            this.gbSending.Controls.Add(this.lblMaxResendCount);
-            this.gbSending.Controls.Add(this.nudMaxResendCount);
-            this.gbSending.Controls.Add(this.lblResendingIntervalInitial);
-            this.gbSending.Controls.Add(this.nudResendingIntervalInitial);
-            this.gbSending.Controls.Add(this.lblMaxResendingInterval);
-            this.gbSending.Controls.Add(this.nudMaxResendingInterval);
-            this.gbSending.Controls.Add(this.lblTimeout);
-            this.gbSending.Controls.Add(this.nudTimeout);
-            this.gbSending.Location = new Point(12, 164);
-            this.gbSending.Name = "gbSending";
-            this.gbSending.Size = new Size(456, 128);
-            this.gbSending.TabIndex = 2;
-            this.gbSending.TabStop = false;
-            this.gbSending.Text = "Afsendelse";
-            // 
-            // lblMaxResendCount
-            // 
-            this.lblMaxResendCount.AutoSize = true;
-            this.lblMaxResendCount.Location = new Point(10, 24);
-            this.lblMaxResendCount.Name = "lblMaxResendCount";
-            this.lblMaxResendCount.Size = new Size(200, 13);
-            this.lblMaxResendCount.TabIndex = 0;
-            this.lblMaxResendCount.Text = "Antal genafsendelser:";
-            // 
-            // nudMaxResendCount
-            // 
-            this.nudMaxResendCount.Location = new Point(300, 22);
-            this.nudMaxResendCount.Maximum = new decimal(100);
-            this.nudMaxResendCount.Name = "nudMaxResendCount";
-            this.nudMaxResendCount.Size = new Size(80, 20);
-            this.nudMaxResendCount.TabIndex = 1;
-            // 
-            // lblResendingIntervalInitial
-            // 
-            this.lblResendingIntervalInitial.AutoSize = true;
-            this.lblResendingIntervalInitial.Location = new Point(10, 50);
-            this.lblResendingIntervalInitial.Name = "lblResendingIntervalInitial";
-            this.lblResendingIntervalInitial.Size = new Size(200, 13);
-            this.lblResendingIntervalInitial.TabIndex = 2;
-            this.lblResendingIntervalInitial.Text = "Første ventetid før genafsendelse (sekunder):";
-            // 
-            // nudResendingIntervalInitial
-            // 
-            this.nudResendingIntervalInitial.Location = new Point(300, 48);
-            this.nudResendingIntervalInitial.Maximum = new decimal(86400);
-            this.nudResendingIntervalInitial.Name = "nudResendingIntervalInitial";
-            this.nudResendingIntervalInitial.Size = new Size(80, 20);
-            this.nudResendingIntervalInitial.TabIndex = 3;
-            // 
-            // lblMaxResendingInterval
-            // 
-            this.lblMaxResendingInterval.AutoSize = true;
-            this.lblMaxResendingInterval.Location = new Point(10, 76);
-            this.lblMaxResendingInterval.Name = "lblMaxResendingInterval";
-            this.lblMaxResendingInterval.Size = new Size(200, 13);
-            this.lblMaxResendingInterval.TabIndex = 4;
-            this.lblMaxResendingInterval.Text = "Længste ventetid før genafsendelse (sekunder):";
-            // 
-            // nudMaxResendingInterval
-            // 
-            this.nudMaxResendingInterval.Location = new Point(300, 74);
-            this.nudMaxResendingInterval.Maximum = new decimal(86400);
-            this.nudMaxResendingInterval.Name = "nudMaxResendingInterval";
-            this.nudMaxResendingInterval.Size = new Size(80, 20);
-            this.nudMaxResendingInterval.TabIndex = 5;
-            // 
-            // lblTimeout
-            // 
-            this.lblTimeout.AutoSize = true;
-            this.lblTimeout.Location = new Point(10, 102);
-            this.lblTimeout.Name = "lblTimeout";
-            this.lblTimeout.Size = new Size(200, 13);
-            this.lblTimeout.TabIndex = 6;
-            this.lblTimeout.Text = "Returnér dokumenter der ikke er afsendt efter (timer):";
-            // 
-            // nudTimeout
-            // 
-            this.nudTimeout.Location = new Point(300, 100);
-            this.nudTimeout.Maximum = new decimal(10000);
-            this.nudTimeout.Name = "nudTimeout";
-            this.nudTimeout.Size = new Size(80, 20);
-            this.nudTimeout.TabIndex = 7;
-            // 
             // lblDisabled
             // 
             this.lblDisabled.AutoSize = true;
-            this.lblDisabled.Location = new Point(12, 310);
+            this.lblDisabled.Location = new Point(12, 174);
             this.lblDisabled.Name = "lblDisabled";
             this.lblDisabled.Size = new Size(280, 13);
             this.lblDisabled.TabIndex = 5;
@@ -328,7 +205,7 @@ namespace dk.gov.oiosi.client.ui.Configuration
             // 
             // btnOk
             // 
-            this.btnOk.Location = new Point(312, 305);
+            this.btnOk.Location = new Point(312, 169);
             this.btnOk.Name = "btnOk";
             this.btnOk.Size = new Size(75, 23);
             this.btnOk.TabIndex = 3;
@@ -339,7 +216,7 @@ namespace dk.gov.oiosi.client.ui.Configuration
             // btnCancel
             // 
             this.btnCancel.DialogResult = DialogResult.Cancel;
-            this.btnCancel.Location = new Point(393, 305);
+            this.btnCancel.Location = new Point(393, 169);
             this.btnCancel.Name = "btnCancel";
             this.btnCancel.Size = new Size(75, 23);
             this.btnCancel.TabIndex = 4;
@@ -352,10 +229,9 @@ namespace dk.gov.oiosi.client.ui.Configuration
             this.AutoScaleDimensions = new SizeF(6F, 13F);
             this.AutoScaleMode = AutoScaleMode.Font;
             this.CancelButton = this.btnCancel;
-            this.ClientSize = new Size(480, 340);
+            this.ClientSize = new Size(480, 204);
             this.Controls.Add(this.gbCertificate);
             this.Controls.Add(this.gbInsertDirectory);
-            this.Controls.Add(this.gbSending);
             this.Controls.Add(this.lblDisabled);
             this.Controls.Add(this.btnOk);
             this.Controls.Add(this.btnCancel);
@@ -369,12 +245,6 @@ namespace dk.gov.oiosi.client.ui.Configuration
             this.gbCertificate.ResumeLayout(false);
             this.gbInsertDirectory.ResumeLayout(false);
             this.gbInsertDirectory.PerformLayout();
-            this.gbSending.ResumeLayout(false);
-            this.gbSending.PerformLayout();
-            ((System.ComponentModel.ISupportInitialize)(this.nudMaxResendCount)).EndInit();
-            ((System.ComponentModel.ISupportInitialize)(this.nudResendingIntervalInitial)).EndInit();
-            ((System.ComponentModel.ISupportInitialize)(this.nudMaxResendingInterval)).EndInit();
-            ((System.ComponentModel.ISupportInitialize)(this.nudTimeout)).EndInit();
             this.ResumeLayout(false);
             this.PerformLayout();
         }

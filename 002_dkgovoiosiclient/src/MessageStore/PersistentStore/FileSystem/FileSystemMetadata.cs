@@ -7,14 +7,11 @@ namespace dk.gov.oiosi.client.MessageStore.PersistentStore.FileSystem
         public FileSystemMetadata(Guid id, string name, string group, T data)
         {
             Id = id;
-            Name = name;
             Group = group;
             Data = data;
         }
 
         public Guid Id { get; }
-
-        public string Name { get; }
 
         public string Group { get; set; }
 

@@ -33,17 +33,10 @@ namespace dk.gov.oiosi.client.MessageStore.PersistentStore.FileSystem.IO
 
         public void WriteMetadata<T>(T metadata, FileInfo file)
         {
-            // Written to a temporary file first, so a failure leaves the old metadata intact.
-            string temporary = file.FullName + ".tmp";
-            using (FileStream stream = new FileStream(temporary, FileMode.Create, FileAccess.Write))
+            using (FileStream stream = new FileStream(file.FullName, FileMode.Create, FileAccess.Write))
             {
                 new XmlSerializer(typeof(T)).Serialize(stream, metadata);
             }
-            if (File.Exists(file.FullName))
-            {
-                File.Delete(file.FullName);
-            }
-            File.Move(temporary, file.FullName);
         }
 
         /// <exception cref="LoadMetadataFailedException"></exception>
@@ -58,7 +51,7 @@ namespace dk.gov.oiosi.client.MessageStore.PersistentStore.FileSystem.IO
             }
             catch (System.Exception exc)
             {
-                throw new LoadMetadataFailedException(new LoadMetadataFailedInnerException(file, exc), "");
+                throw new LoadMetadataFailedException(new LoadMetadataFailedInnerException(file, exc), "E-REF03242");
             }
         }
 
