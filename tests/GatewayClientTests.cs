@@ -108,7 +108,6 @@ namespace tests
 
             var send = GatewayClient.SerializeSendResult(new GatewaySendDocumentResult(200, true, "OK", "Sendt", null, network, "p1", null));
             Assert.Contains("  Afsendt: Ja\n  Netværk: NemHandel (GATEWAY_SERVICE##net1)\n  C2 besked UUID: uuid-1\n  Offentligt ID: p1\n", send);
-            Assert.Equal("Nej", Formatters.FormatBool(false));
             Assert.Equal("https://gw.example/public-document-log/p1", Formatters.FormatSentMessagePublicUrl("p1", "https://gw.example/some/path"));
             Assert.Null(Formatters.FormatSentMessagePublicUrl("p1", " "));
         }

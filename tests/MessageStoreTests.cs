@@ -1,54 +1,21 @@
-using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Threading;
-using System.Windows.Forms;
 using System.Xml;
-using dk.zenlalin.common;
-using dk.gov.oiosi.client.configuration;
-using dk.gov.oiosi.client.MessageStore.PersistentStore.FileListener;
 using dk.gov.oiosi.client.MessageStore.RASP;
-using dk.gov.oiosi.client.ui.Configuration;
+using dk.gov.oiosi.client.ui.Messages;
 using dk.gov.oiosi.client.ui.UIMessageStore;
-using dk.gov.oiosi.configuration;
 using Xunit;
+using static tests.TestSupport;
 
 namespace tests
 {
     /// <summary>
-    /// The message store and the insert folder (issue 4): the store is started as the program
-    /// does (default configuration, then UIMessageStore.MessageStore) on a temporary folder.
+    /// The message store and the insert folder, on a temporary folder: documents dropped there are
+    /// stored, read back after a restart, reparsed, deleted and moved.
     /// </summary>
-    public class MessageStoreTests : IDisposable
+    public class MessageStoreTests : UiStoreTest
     {
-        private readonly string _directory = Path.Combine(Path.GetTempPath(), "klient-messagestore-tests-" + Guid.NewGuid().ToString("N"));
-        private readonly List<Exception> _errors = new List<Exception>();
-
-        public MessageStoreTests()
-        {
-            Directory.CreateDirectory(InsertDirectory);
-            ConfigurationHandler.ConfigurationFile = Path.Combine(_directory, "Configuration.xml");
-            // Set before the defaults run, which keep it: the store and insert folder of this test.
-            ConfigurationHandlerClient.SaveConfigurationSection(new RaspMessageStoreConfiguration
-            {
-                RootDirectory = new DirectoryInfo(Path.Combine(_directory, "store")),
-                TimedFileListenerConfigurations = { new TimedFileListenerConfiguration(new DirectoryInfo(InsertDirectory)) },
-            });
-            new SetupDefaultConfiguration(null).SetupAllSections();
-            // A current network, so that the store's sending handler starts (with nothing to send).
-            TestSupport.UseGatewayNetwork();
-        }
-
-        public void Dispose()
-        {
-            TestSupport.SetWhoami(null);
-            Directory.Delete(_directory, true);
-        }
-
-        private string InsertDirectory => Path.Combine(_directory, "insert");
-
         [Fact]
         public void DroppedDocumentsAreStoredInNotSentAndReadBackAfterRestart()
         {
@@ -59,10 +26,10 @@ namespace tests
             File.WriteAllText(Path.Combine(InsertDirectory, "notes.txt"), "not xml");
 
             // The file that is not XML is reported once and left in the insert folder.
-            WaitFor(() => Directory.GetFiles(InsertDirectory).Length == 1 && _errors.Count == 1);
+            Assert.True(PumpUntil(() => Directory.GetFiles(InsertDirectory).Length == 1 && Errors.Count == 1));
             Assert.Equal("notes.txt", Path.GetFileName(Directory.GetFiles(InsertDirectory).Single()));
             Thread.Sleep(1500);
-            Assert.IsType<XmlException>(_errors.Single());
+            Assert.IsType<XmlException>(Errors.Single());
 
             var notSent = Folder(store, UIFolder.NOTSEND);
             Assert.Equal("Ikke afsendte (4)", notSent.Node.Text);
@@ -89,12 +56,25 @@ namespace tests
         }
 
         [Fact]
+        public void ReparseReadsTheDocumentAgainFromDisk()
+        {
+            var store = StartStore();
+            var message = Insert(store, "Invoice1.xml");
+            Assert.Equal("Kunde Nord A/S", message.Destination);
+            File.WriteAllText(message.DocumentPath, File.ReadAllText(message.DocumentPath).Replace("Kunde Nord A/S", "Kunde Vest A/S"));
+
+            new Actions().Reparse(new[] { message });
+            store.Stop();
+            Assert.Equal("Kunde Vest A/S", Folder(store, UIFolder.NOTSEND).GetCurrentMessages().Single().Destination);
+        }
+
+        [Fact]
         public void DeleteMovesToDeletedWhereItRemovesTheFilesAndSendingRefusesDelete()
         {
             File.Copy(Sample("Invoice1.xml"), Path.Combine(InsertDirectory, "a.xml"));
             File.Copy(Sample("CreditNote.xml"), Path.Combine(InsertDirectory, "b.xml"));
             var store = StartStore();
-            WaitFor(() => Folder(store, UIFolder.NOTSEND).GetCurrentMessages().Count() == 2);
+            Assert.True(PumpUntil(() => Folder(store, UIFolder.NOTSEND).GetCurrentMessages().Count() == 2));
             store.Stop();
             var messages = Folder(store, UIFolder.NOTSEND).GetCurrentMessages().ToList();
 
@@ -112,30 +92,5 @@ namespace tests
             Assert.Throws<RaspMessageStoreDeleteViolationException>(() => sending.Delete());
             Assert.True(File.Exists(sending.DocumentPath));
         }
-
-        private dk.gov.oiosi.client.ui.UIMessageStore.MessageStore StartStore()
-        {
-            var store = new dk.gov.oiosi.client.ui.UIMessageStore.MessageStore((sender, e) => throw e, new Form());
-            store.ExceptionThrown += (sender, e) => { lock (_errors) _errors.Add(e); };
-            new TreeView().Nodes.AddRange(store.GetRootTreeNodes());
-            store.Start();
-            return store;
-        }
-
-        private static UIFolder Folder(dk.gov.oiosi.client.ui.UIMessageStore.MessageStore store, string name)
-        {
-            IEnumerable<UIFolder> All(UIFolder folder) => new[] { folder }.Concat(folder.GetCurrentChildFolders().SelectMany(All));
-            return store.GetRootTreeNodes().Select(node => (UIFolder)node.Tag).SelectMany(All).Single(folder => folder.Name == name);
-        }
-
-        private static void WaitFor(Func<bool> condition)
-        {
-            for (var i = 0; i < 100 && !condition(); i++)
-                Thread.Sleep(100);
-            Assert.True(condition());
-        }
-
-        private static string Sample(string name, [CallerFilePath] string sourceFile = "") =>
-            Path.Combine(Path.GetDirectoryName(Path.GetDirectoryName(sourceFile)), "samples", name);
     }
 }

@@ -7,12 +7,13 @@ using dk.zenlalin.edelivery;
 using Flurl.Http.Testing;
 using Newtonsoft.Json;
 using Xunit;
+using static tests.TestSupport;
 using EventType = dk.zenlalin.common.GatewayClient.LogClientEventPayloadEventTypeType;
 
 namespace tests
 {
     /// <summary>
-    /// Nag screens (issue 8): sending a document whose peek answer carries a nag screen shows it
+    /// Nag screens: sending a document whose peek answer carries a nag screen shows it
     /// through MessageStore's handler; closing it reports the reason to the gateway and keeps the
     /// whitelist, seen on the next send of another document.
     /// </summary>

@@ -6,7 +6,7 @@ using Xunit;
 namespace tests
 {
     /// <summary>
-    /// Mail recipients handed to native mail code as one array of MapiRecipDesc (issue 11).
+    /// Mail recipients handed to native mail code as one array of MapiRecipDesc.
     /// </summary>
     public class RecipientCollectionTests
     {

@@ -178,7 +178,7 @@ namespace tests
         private IFileSystemMetadata<RaspMetadata> Insert(string group, Action<RaspMetadata> change = null)
         {
             var document = new XmlDocument();
-            document.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "samples", "Invoice1.xml"));
+            document.Load(TestSupport.Sample("Invoice1.xml"));
             var data = new RaspMetadata("Invoice1", "Invoice", Guid.Empty, document.DocumentElement.NamespaceURI, 0,
                 "Kunde Nord A/S", "Leverandør A/S", "5798000000001", "5798000000099", "", "A00095678");
             change?.Invoke(data);

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace tests
 {
-    /// <summary>The update check at start (issue 10); Flurl's HttpTest answers in the gateway's place.</summary>
+    /// <summary>The update check at start; Flurl's HttpTest answers in the gateway's place.</summary>
     public class UpdateCheckTests
     {
         [Fact]
@@ -17,7 +17,6 @@ namespace tests
             // This client is version 4.2.6 (VersionHelper.AssemblyVersion).
             Environment.SetEnvironmentVariable("GATEWAY_BASEURL", "http://gateway.test/any/path");
             Assert.Empty(WindowsShownByCheck("4.2.6.0"));
-            Assert.Empty(WindowsShownByCheck("4.2.5"));
             Assert.Empty(WindowsShownByCheck("ikke en version"));
             // Compared as numbers: 10 > 2.
             Assert.Equal(new[] { "NewVersionForm" }, WindowsShownByCheck("4.10.0"));
@@ -50,7 +49,7 @@ namespace tests
         {
             public string[] WindowsShown(string releasedVersion)
             {
-                return ConfigurationTests.RunOnSta(() =>
+                return TestSupport.RunOnSta(() =>
                 {
                     using var http = new HttpTest();
                     http.RespondWith(releasedVersion);

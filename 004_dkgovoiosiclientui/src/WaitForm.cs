@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Linq;
 using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Threading.Tasks;
@@ -54,8 +55,13 @@ namespace dk.gov.oiosi.client.ui
             lblText.Text = text;
 
             Exception error = null;
+            // Mono's ShowDialog blocks the other windows' input and also sets their Enabled to false,
+            // and a form that is not enabled ignores Close: the work could not close the main window
+            // (the start's exit after the root certificate box). Enabled is given back; input stays blocked.
+            var enabledForms = Application.OpenForms.Cast<Form>().Where(form => form.Enabled).ToList();
             Shown += (sender, e) =>
             {
+                enabledForms.ForEach(form => form.Enabled = true);
                 var thread = new Thread(() =>
                 {
                     try

@@ -73,8 +73,8 @@ namespace dk.gov.oiosi.client.ui.Configuration
         /// </summary>
         /// <param name="days">How many days the certificate must at least be valid.</param>
         /// <param name="uiCertificate">The configured certificate; null when it is not in the store or none is configured.</param>
-        /// <param name="error">True when the certificate has expired or is not in the store; false when it only expires within <paramref name="days"/>.</param>
-        /// <returns>True when the certificate is valid for more than <paramref name="days"/> days, or when no send certificate is configured (nothing to warn about).</returns>
+        /// <param name="error">True when the certificate has expired; false when it only expires within <paramref name="days"/>.</param>
+        /// <returns>True when the certificate is valid for more than <paramref name="days"/> days, or when no send certificate is configured or it is not in the store (nothing to check here: sending reports a missing certificate).</returns>
         public bool IsCertificateOkay(int days, out UiCertificate uiCertificate, out bool error)
         {
             uiCertificate = null;
@@ -88,10 +88,7 @@ namespace dk.gov.oiosi.client.ui.Configuration
                 string.Equals(c.SerialNumber, sendCertificate.SerialNumber, StringComparison.OrdinalIgnoreCase) &&
                 c.StoreLocation == sendCertificate.StoreLocation && c.StoreName == sendCertificate.StoreName);
             if (uiCertificate == null)
-            {
-                error = true;
-                return false;
-            }
+                return true;
 
             var notAfter = uiCertificate.Certificate.Certificate.NotAfter;
             if (notAfter <= DateTime.Now)
