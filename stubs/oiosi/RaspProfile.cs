@@ -54,7 +54,7 @@ namespace dk.gov.oiosi.raspProfile.communication
 
         public RaspRequest(Request request)
         {
-            this.request = request ?? throw new ArgumentNullException(nameof(request));
+            this.request = request ?? throw new ArgumentNullException(nameof(request), "E-REF09013: the request is null");
         }
 
         public void GetResponse(OiosiMessage message, string messageId, out Response response)

@@ -237,7 +237,7 @@ namespace dk.gov.oiosi.security.oces
     {
         public OcesX509Certificate(X509Certificate2 certificate)
         {
-            Certificate = certificate ?? throw new ArgumentNullException(nameof(certificate));
+            Certificate = certificate ?? throw new ArgumentNullException(nameof(certificate), "E-REF09014: the certificate is null");
             Subject = new CertificateSubject(certificate.Subject);
         }
 

@@ -36,7 +36,7 @@ namespace dk.gov.oiosi.uddi
         public static UddiId GetUddiIDFromString(string text)
         {
             if (text == null)
-                throw new ArgumentNullException(nameof(text));
+                throw new ArgumentNullException(nameof(text), "E-REF09015: the text is null");
             string value = text.Trim();
             if (value.StartsWith("uddi:", StringComparison.OrdinalIgnoreCase))
                 value = value.Substring("uddi:".Length);
