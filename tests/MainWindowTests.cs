@@ -137,8 +137,9 @@ namespace tests
             RunMainForm(form =>
             {
                 Assert.Equal(icon == null ? new string[0] : new[] { nameof(CertificateMessageBox) }, dialogs);
+                var expected = icon?.ToBitmap();
                 if (icon != null)
-                    Assert.All(Enumerable.Range(0, image.Width * image.Height), i => Assert.Equal(icon.ToBitmap().GetPixel(i % image.Width, i / image.Width), image.GetPixel(i % image.Width, i / image.Width)));
+                    Assert.All(Enumerable.Range(0, image.Width * image.Height), i => Assert.Equal(expected.GetPixel(i % image.Width, i / image.Width), image.GetPixel(i % image.Width, i / image.Width)));
             }, () =>
             {
                 // Dialogs of the start are shown while its progress dialog runs: a timer of that loop closes them.
