@@ -97,8 +97,9 @@ namespace tests
             var root = new X509Certificate2(DataFile("configuration", "valid.cer"));
             var expired = new X509Certificate2(DataFile("configuration", "expired.cer"));
             var expiringFile = Path.Combine(_root, "expiring.cer");
-            Process.Start(new ProcessStartInfo("openssl", $"req -x509 -newkey rsa:2048 -nodes -keyout {expiringFile}.key -days 7 -subj /CN=Udloeber -outform DER -out {expiringFile}")
-                { UseShellExecute = false, RedirectStandardError = true }).WaitForExit();
+            using (var openssl = Process.Start(new ProcessStartInfo("openssl", $"req -x509 -newkey rsa:2048 -nodes -keyout {expiringFile}.key -days 7 -subj /CN=Udloeber -outform DER -out {expiringFile}")
+                { UseShellExecute = false }))
+                openssl.WaitForExit();
             var expiring = new X509Certificate2(expiringFile);
             var certificates = new X509Certificate2Collection(new[] { root, expired, expiring });
             var store = new X509Store(StoreName.My, StoreLocation.CurrentUser);
@@ -183,8 +184,8 @@ namespace tests
         }
 
         /// <summary>
-        /// Shows the main window on an STA thread (its Shown event runs the start), waits for the
-        /// not sent folder to be selected, runs the check, then stops the store without closing the
+        /// Shows the main window on an STA thread (its Shown event runs the start) after
+        /// <paramref name="beforeStart"/>, waits for the not sent folder to be selected, runs the check, then stops the store without closing the
         /// window (closing ends the process).
         /// </summary>
         private static void RunMainForm(Action<MainForm> check, Action beforeStart = null)
