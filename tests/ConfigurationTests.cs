@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Security.Cryptography.X509Certificates;
 using System.Windows.Forms;
 using dk.gov.oiosi.client.configuration;
@@ -40,12 +42,14 @@ namespace tests
         public void ChosenCertificateIsSavedAndReadBackWhereSendingReadsIt()
         {
             var insertDirectory = Path.Combine(_directory, "insert");
+            List<string> boxes = null;
             var result = RunOnSta(() =>
             {
                 using var form = new ConfigurationForm();
                 form.Populate((sender, e) => throw e);
                 form.Shown += (sender, e) =>
                 {
+                    boxes = DrawWithoutItem(form);
                     Find<CertificateComboBox>(form, "certificateComboBox").SetSelectedCertificate(
                         new CertificateStoreIdentification(StoreLocation.CurrentUser, StoreName.My, _valid.SerialNumber));
                     Find<TextBox>(form, "txtInsertDirectory").Text = insertDirectory;
@@ -55,6 +59,7 @@ namespace tests
             });
 
             Assert.Equal(DialogResult.OK, result);
+            Assert.Empty(boxes);
             // Setting the file drops the cached sections: what follows is read from the file.
             ConfigurationHandler.ConfigurationFile = ConfigurationHandler.ConfigurationFile;
             var sendCertificate = ConfigurationHandlerClient.GetConfigurationSection<EmailTransportUserConfig>().SendCertificate;
@@ -64,6 +69,30 @@ namespace tests
         }
 
         private static T Find<T>(Control parent, string name) where T : Control => (T)parent.Controls.Find(name, true).Single();
+
+        /// <summary>
+        /// Draws the certificate list's item -1 (no item), as Windows does for an empty selection, and returns the
+        /// texts of the boxes that opened meanwhile (each is closed).
+        /// </summary>
+        private static List<string> DrawWithoutItem(Form form)
+        {
+            var boxes = new List<string>();
+            using var timer = new Timer { Interval = 200 };
+            timer.Tick += (sender, e) =>
+            {
+                foreach (var box in Application.OpenForms.Cast<Form>().Where(open => open != form).ToList())
+                {
+                    boxes.Add(box.Text);
+                    box.Close();
+                }
+            };
+            timer.Start();
+            var combo = Find<CertificateComboBox>(form, "certificateComboBox");
+            using var graphics = combo.CreateGraphics();
+            typeof(CertificateComboBox).GetMethod("CbCertificates_DrawItem", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(combo,
+                new object[] { Find<ComboBox>(combo, "cbCertificates"), new DrawItemEventArgs(graphics, combo.Font, combo.ClientRectangle, -1, DrawItemState.None) });
+            return boxes;
+        }
 
         private static void ChangeStore(Action<X509Store> change)
         {

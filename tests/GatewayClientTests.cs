@@ -84,17 +84,17 @@ namespace tests
         }
 
         [Fact]
-        public async Task LogClientEventPostsJsonAndExpectsAccepted()
+        public async Task LogClientEventPostsGzippedJsonAndExpectsAccepted()
         {
             using var http = new HttpTest();
             string body = null;
-            http.Settings.BeforeCall = call => body = call.HttpRequestMessage.Content.ReadAsStringAsync().Result;
+            http.Settings.BeforeCall = call => body = Gunzip(call.HttpRequestMessage.Content.ReadAsByteArrayAsync().Result);
             http.RespondWithJson(new { }, 202).RespondWithJson(new { }, 400);
             var payload = new GatewayClient.LogClientEventPayload("http://gw.test/x", "s1", "c1",
                 new GatewayClient.LogClientEventPayloadEventType(GatewayClient.LogClientEventPayloadEventTypeType.NAGSCREEN_REJECT, "sender-1"));
 
             await GatewayClient.LogClientEventAsync(payload, CancellationToken.None);
-            http.ShouldHaveCalled("http://gw.test/api/log-client-event").WithContentType("application/json");
+            http.ShouldHaveCalled("http://gw.test/api/log-client-event").WithContentType("application/json").WithHeader("Content-Encoding", "gzip");
             Assert.Equal(payload, Newtonsoft.Json.JsonConvert.DeserializeObject<GatewayClient.LogClientEventPayload>(body));
             await Assert.ThrowsAsync<FlurlHttpException>(() => GatewayClient.LogClientEventAsync(payload, CancellationToken.None));
         }

@@ -12,6 +12,7 @@ using dk.gov.oiosi.client.MessageStore.PersistentStore.FileListener;
 using dk.gov.oiosi.client.ui;
 using dk.gov.oiosi.client.ui.Folders;
 using dk.gov.oiosi.client.ui.Messages;
+using dk.gov.oiosi.client.ui.UIMessageStore;
 using dk.gov.oiosi.configuration;
 using dk.gov.oiosi.extension.wcf.EmailTransport;
 using dk.gov.oiosi.security;
@@ -65,6 +66,10 @@ namespace tests
                 Assert.Equal("Ikke afsendte (1)", tree.SelectedNode.Text);
                 Assert.Equal("1", Field<ToolStripStatusLabel>(form, "tsslDocumentsCount").Text);
                 Assert.Equal(new[] { "Oprettet", "DokumentId", "Modtager", "Modtagernummer", "Type" }, list.Columns.Cast<ColumnHeader>().Select(c => c.Text));
+
+                // A value that is null shows as an empty cell.
+                ((UIMessage)list.Items[0].Tag).Message.Metadata.Destination = null;
+                Assert.True(PumpUntil(() => list.Items[0].SubItems["Destination"].Text == ""));
             });
         }
 

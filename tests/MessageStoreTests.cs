@@ -5,6 +5,7 @@ using System.Xml;
 using dk.gov.oiosi.client.MessageStore.RASP;
 using dk.gov.oiosi.client.ui.Messages;
 using dk.gov.oiosi.client.ui.UIMessageStore;
+using dk.zenlalin.common;
 using Xunit;
 using static tests.TestSupport;
 
@@ -91,6 +92,24 @@ namespace tests
             var sending = Folder(store, UIFolder.SENDING).GetCurrentMessages().Single();
             Assert.Throws<RaspMessageStoreDeleteViolationException>(() => sending.Delete());
             Assert.True(File.Exists(sending.DocumentPath));
+        }
+
+        [Fact]
+        public void ConfigurationChangedOnTheCertificateNetworkWithoutASendCertificateLeavesSendingStopped()
+        {
+            File.Copy(Sample("Invoice1.xml"), Path.Combine(InsertDirectory, "a.xml"));
+            var store = StartStore();
+            Assert.True(PumpUntil(() => Folder(store, UIFolder.NOTSEND).GetCurrentMessages().Any()));
+            store.Stop();
+            store.MoveMessage(Folder(store, UIFolder.NOTSEND).GetCurrentMessages().Single(), Folder(store, UIFolder.SENDING));
+            SetWhoami(new GatewayClient.WhoamiResult(true, 200, new GatewayClient.WhoamiResultNetworks("rasp",
+                new[] { new Network("rasp", "Certifikatnetværket", NetworkType.RASP_LOCAL, "http://127.0.0.1:1/") }), null));
+
+            store.ConfigurationChanged();
+
+            var sending = Folder(store, UIFolder.SENDING).GetCurrentMessages().Single();
+            Assert.False(PumpUntil(() => sending.Message.Metadata.MessageStatus != "", 3));
+            store.Stop();
         }
     }
 }

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Windows.Forms;
 using dk.zenlalin.common;
@@ -80,7 +82,8 @@ namespace tests
         private void CaptureEvents(HttpTest http) => http.Configure(settings => settings.BeforeCall = call =>
         {
             if (!call.Request.Url.Path.EndsWith("/api/log-client-event")) return;
-            var payload = JsonConvert.DeserializeObject<GatewayClient.LogClientEventPayload>(call.HttpRequestMessage.Content.ReadAsStringAsync().Result);
+            using var body = new StreamReader(new GZipStream(call.HttpRequestMessage.Content.ReadAsStreamAsync().Result, CompressionMode.Decompress));
+            var payload = JsonConvert.DeserializeObject<GatewayClient.LogClientEventPayload>(body.ReadToEnd());
             lock (_events) _events.Add(payload.EventType.Type);
         });
     }

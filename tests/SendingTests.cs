@@ -64,7 +64,8 @@ namespace tests
         {
             using var http = new HttpTest();
             var network = new GatewayNetwork("GATEWAY_SERVICE", "gw", "Gateway", null);
-            http.ForCallsTo("*/api/peek-document*").RespondWithJson(new GatewayPeekDocumentResult(200, true, "Kan sendes", "OK", null, network, null, null));
+            http.ForCallsTo("*/api/peek-document*").RespondWithJson(new GatewayPeekDocumentResult(200, true, "Kan sendes", "OK", null, network, null, null))
+                .RespondWithJson(new GatewayPeekDocumentResult(200, true, "Kan sendes", "OK", null, null, null, null));
             http.ForCallsTo("*/api/send-document*").RespondWithJson(new GatewaySendDocumentResult(200, true, "SENT", "Sendt", null, network, "PUB-42", null));
             TestSupport.UseGatewayNetwork();
             var message = Insert("Outbox");
@@ -76,6 +77,13 @@ namespace tests
             Assert.True(File.Exists(Path.Combine(Group("Signed"), message.Id + ".xml")));
             Assert.Equal("PUB-42", message.Data.GetPublicId());
             http.ShouldHaveCalled("*/api/send-document*").WithQueryParam("d", "A00095678").WithQueryParam("network", "gw");
+
+            // A peek that allows sending but names no network: nothing is sent, and the message is returned.
+            var withoutNetwork = Insert("Outbox");
+            Handler().Send(withoutNetwork.Id);
+            WaitUntilLeft("Sending", withoutNetwork);
+            Assert.Equal(Group("Returned"), withoutNetwork.Group);
+            http.ShouldHaveCalled("*/api/send-document*").Times(1);
         }
 
         [Fact]

@@ -326,7 +326,7 @@ namespace dk.zenlalin.common
             // example, is not sent.
             var body = JsonConvert.SerializeObject(eventPayload, jsonSerializerSettings);
             Trace.WriteLine("LogClientEventAsync: " + body);
-            var requestContent = new StringContent(body);
+            var requestContent = new ByteArrayContent(StringToGzippedBytes(body));
             try
             {
                 await eventPayload.BaseURL.RemovePath()

@@ -34,8 +34,11 @@ namespace dk.zenlalin.common
             var messageString = string.Join(Environment.NewLine + Environment.NewLine + "--------------------------------" + Environment.NewLine + Environment.NewLine, messages);
 
             // The millisecond timestamp keeps names in time order, and the random suffix keeps two
-            // writes with the same prefix in one millisecond from landing in the same file.
-            File.AppendAllText(Path.Combine(LoggingDirectory, $"{DateTimeOffset.UtcNow.ToUnixTimeMilliseconds()}-{prefix}-{random.Next()}.log"), messageString);
+            // writes with the same prefix in one millisecond from landing in the same file. Random is
+            // not thread-safe, and the cleanup task writes beside the callers.
+            int suffix;
+            lock (random) suffix = random.Next();
+            File.AppendAllText(Path.Combine(LoggingDirectory, $"{DateTimeOffset.UtcNow.ToUnixTimeMilliseconds()}-{prefix}-{suffix}.log"), messageString);
         }
 
         private static void CleanupOldLog()

@@ -128,6 +128,9 @@ namespace dk.gov.oiosi.client.controls.certificate
             try
             {
                 e.DrawBackground();
+                // Index -1 (no item, e.g. an empty list) has only a background to draw.
+                if (e.Index < 0)
+                    return;
                 var combo = (ComboBox) sender;
                 var item = (UiCertificate) combo.Items[e.Index];
 
@@ -167,9 +170,8 @@ namespace dk.gov.oiosi.client.controls.certificate
 
         private string FormatCertificateDisplayName(UiCertificate certificate)
         {
-            // The first 10 characters are taken as the date part, e.g. "31-12-2025 23:59:59" gives
-            // "31-12-2025".
-            var expireDate = certificate.Certificate.Certificate.GetExpirationDateString().Substring(0, 10);
+            // The date part of the local expiry time in the current culture, e.g. "31-12-2025".
+            var expireDate = certificate.Certificate.Certificate.NotAfter.ToShortDateString();
             var retVal = string.Format("{0} - Udløber: {1}", certificate.DisplayString, expireDate);
             return retVal;
         }

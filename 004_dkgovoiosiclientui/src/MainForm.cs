@@ -189,7 +189,7 @@ namespace dk.gov.oiosi.client.ui
         {
             try
             {
-                var configurationForm = new ConfigurationForm();       //the form
+                using var configurationForm = new ConfigurationForm();       //the form
                 // Errors raised while the configuration form loads data go to
                 // LoadMetaDataException, which shows a non-blocking error window.
                 configurationForm.Populate(asyncMainExceptionThrownHandler);      //populate the form

@@ -153,7 +153,7 @@ namespace dk.zenlalin.gateway.stub
             var buffer = new MemoryStream();
             request.InputStream.CopyTo(buffer);
             byte[] bytes = buffer.ToArray();
-            // The client marks every body as gzip, but sends its client events uncompressed: look at the bytes.
+            // The client gzips its bodies; the certificate network's deliveries come plain: look at the bytes.
             if (bytes.Length > 2 && bytes[0] == 0x1f && bytes[1] == 0x8b)
             {
                 using var gzip = new GZipStream(new MemoryStream(bytes), CompressionMode.Decompress);

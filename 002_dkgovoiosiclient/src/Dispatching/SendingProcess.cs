@@ -483,9 +483,10 @@ namespace dk.gov.oiosi.client.Dispatching
                         break;
 
                     case NetworkType.GATEWAY_SERVICE:
-                        // The gateway send needs the network key returned by the earlier peek.
+                        // The gateway send needs the network key returned by the earlier peek;
+                        // without it the generic catch below reports a failure that is not retried.
                         if (this._gatewayPeekDocumentResult?.Network == null)
-                            break;
+                            throw new ArgumentNullException(null, "Network");
 
                         // A null BaseURL throws here. The generic catch below then wraps it as a
                         // failure that is not retried.

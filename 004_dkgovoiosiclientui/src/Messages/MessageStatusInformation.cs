@@ -147,7 +147,7 @@ namespace dk.gov.oiosi.client.ui.Messages
                     string[] data = remarks.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
                     txbxRemarksValue.Lines = data;
                     // link til FAQ skal kun kunne ses plus har det givet mening at linke til url'en, hvis den er sat op i konfigurationsfilen.
-                    if (ConfigurationManager.AppSettings["faqUrl"] != string.Empty)
+                    if (!string.IsNullOrEmpty(ConfigurationManager.AppSettings["faqUrl"]))
                     {
                         linkFaq.Visible = true;
                     }

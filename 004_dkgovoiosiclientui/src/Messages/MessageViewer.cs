@@ -227,19 +227,22 @@ namespace dk.gov.oiosi.client.ui.Messages
 
 		public void Print(UserControl userControl)
 		{
+			// The page and bitmap of an earlier print are released first.
+			memoryImage?.Dispose();
+			memoryUserControl?.Dispose();
 			// The size must be set before CreatePrintArea, which captures the bitmap at that size.
 			memoryUserControl = new MessageViewerPrint(userControl) { Width = 900, Height = 700 };
 			CreatePrintArea();
 			try
 			{
-				PrintDocument printdoc1 = new PrintDocument();
+				using PrintDocument printdoc1 = new PrintDocument();
 				printdoc1.DefaultPageSettings.Landscape = true;
 				printdoc1.PrintPage += new PrintPageEventHandler(Printdoc1_PrintPage);
 				printdoc1.Print();
 			}
-			catch
+			catch (Exception ex)
 			{
-				// ignored
+				ErrorWindow.ShowBlockingErrorWindow(ex);
 			}
 		}
 

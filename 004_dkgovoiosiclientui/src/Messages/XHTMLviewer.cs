@@ -151,6 +151,10 @@ namespace dk.gov.oiosi.client.ui.Messages
 			{
 				transform = GetXsltDocument("defaultss");
 			}
+			catch (DirectoryNotFoundException)
+			{
+				transform = GetXsltDocument("defaultss");
+			}
 			catch (ArgumentException)
 			{
 				transform = GetXsltDocument("defaultss");

@@ -492,13 +492,17 @@ namespace dk.gov.oiosi.client.ui.UIMessageStore
                 throw new ArgumentNullException(nameof(_sendingHandler));
             }
 
-            _messageStore.StopListening();
-            _sendingHandler.Stop();
+            // Under the same lock as Start and Stop, and by the same certificate rule as Start.
+            lock (_lockHandlers)
+            {
+                _messageStore.StopListening();
+                _sendingHandler.Stop();
 
-            _outboxFolder.AutoSend = _config.AutoSendOnInsert;
+                _outboxFolder.AutoSend = _config.AutoSendOnInsert;
 
-            _messageStore.StartListening();
-            _sendingHandler.Start();
+                _messageStore.StartListening();
+                StartSendingHandler(ConfigurationHandlerClient.GetConfigurationSection<dk.gov.oiosi.extension.wcf.EmailTransport.EmailTransportUserConfig>());
+            }
         }
 
         /// <summary>

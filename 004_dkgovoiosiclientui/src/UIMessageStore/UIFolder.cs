@@ -285,8 +285,8 @@ namespace dk.gov.oiosi.client.ui.UIMessageStore
         public IEnumerable<UIMessage> GetCurrentMessages()
         {
             // Returns a copy so callers can iterate while message events add to or remove from the
-            // internal list.
-            return new List<UIMessage>(_messages);
+            // internal list; those events come on the store's threads, hence the lock.
+            lock (_messages) return new List<UIMessage>(_messages);
         }
 
         /// <summary>
@@ -698,7 +698,7 @@ namespace dk.gov.oiosi.client.ui.UIMessageStore
         {
             if (message == null) throw new NullArgumentException("The argument 'message' is null", "E-REF01422");
             UIMessage uiMessage = new UIMessage(message, this);
-            _messages.Add(uiMessage);
+            lock (_messages) _messages.Add(uiMessage);
             UpdateFolderName();
             MessageAdded?.Invoke(uiMessage);
             if (AutoSend)
@@ -712,13 +712,14 @@ namespace dk.gov.oiosi.client.ui.UIMessageStore
             if (message == null) throw new NullArgumentException("message", "");
             // Matching is by reference to the store's message object; a message the folder never
             // listed throws instead of being ignored.
-            UIMessage uiMessage = _messages.Find(candidate => candidate.Message == message);
+            UIMessage uiMessage;
+            lock (_messages) uiMessage = _messages.Find(candidate => candidate.Message == message);
             if (uiMessage == null)
             {
                 throw new RaspMessageStoreRemoveNotFoundException(message.Name, "E-REF01425");
             }
             UpdateFolderName();
-            _messages.Remove(uiMessage);
+            lock (_messages) _messages.Remove(uiMessage);
             MessageRemoved?.Invoke(uiMessage);
         }
 

@@ -354,7 +354,7 @@ namespace dk.gov.oiosi.client.ui.UIMessageStore
         /// <summary>
         /// Fills a fresh item in column order: the first header sets the item text, the others are
         /// appended as named sub items so UpdateListViewItemValues can find them by property name.
-        /// A metadata property that is missing or null throws.
+        /// A metadata property that is missing throws; a null one shows as empty.
         /// </summary>
         public void SetListViewItemValues(ListViewItem item)
         {
@@ -371,7 +371,7 @@ namespace dk.gov.oiosi.client.ui.UIMessageStore
             {
                 var propName = header.Name;
                 var value = metadataType.GetProperty(propName).GetValue(metadata , null);
-                var valueStr = value.ToString();
+                var valueStr = value?.ToString() ?? string.Empty;
 
                 if (first)
                 {
@@ -405,7 +405,7 @@ namespace dk.gov.oiosi.client.ui.UIMessageStore
             {
                 var propName = header.Name;
                 var value = metadataType.GetProperty(propName).GetValue(metadata, null);
-                var valueStr = value.ToString();
+                var valueStr = value?.ToString() ?? string.Empty;
 
                 if (first)
                 {
