@@ -170,8 +170,9 @@ namespace dk.gov.oiosi.client.controls.certificate
 
         private string FormatCertificateDisplayName(UiCertificate certificate)
         {
-            // The date part of the local expiry time in the current culture, e.g. "31-12-2025".
-            var expireDate = certificate.Certificate.Certificate.NotAfter.ToShortDateString();
+            // The first 10 characters are taken as the date part, e.g. "31-12-2025 23:59:59" gives
+            // "31-12-2025".
+            var expireDate = certificate.Certificate.Certificate.GetExpirationDateString().Substring(0, 10);
             var retVal = string.Format("{0} - Udløber: {1}", certificate.DisplayString, expireDate);
             return retVal;
         }

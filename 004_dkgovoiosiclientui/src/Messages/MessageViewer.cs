@@ -195,6 +195,8 @@ namespace dk.gov.oiosi.client.ui.Messages
 					MessageStatusInformation messageInformationToPrint = new MessageStatusInformation();
 					messageInformationToPrint.SetMessage(_message);
 					Print(messageInformationToPrint);
+					// Printed: it no longer follows the message, so the next print can release it.
+					messageInformationToPrint.SetClosing();
 					break;
 				default:
 					throw new System.NotImplementedException("E-REF01342: The tag page index '" + tabControl1.SelectedIndex + "' can not be printed - not implemented.");
