@@ -20,11 +20,12 @@ namespace tests
         [Fact]
         public void DroppedDocumentsAreStoredInNotSentAndReadBackAfterRestart()
         {
-            var store = StartStore();
+            // Written before the store starts, so that no poll reads a file half written.
             foreach (var sample in new[] { "Invoice1.xml", "Invoice2.xml", "CreditNote.xml" })
                 File.Copy(Sample(sample), Path.Combine(InsertDirectory, sample));
             File.WriteAllText(Path.Combine(InsertDirectory, "other.xml"), "<Catalogue xmlns=\"urn:example\"><ID>1</ID></Catalogue>");
             File.WriteAllText(Path.Combine(InsertDirectory, "notes.txt"), "not xml");
+            var store = StartStore();
 
             // The file that is not XML is reported once and left in the insert folder.
             Assert.True(PumpUntil(() => Directory.GetFiles(InsertDirectory).Length == 1 && Errors.Count == 1));
