@@ -1,6 +1,4 @@
 using System;
-using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using System.Net.Http;
 using System.Threading;
@@ -51,7 +49,7 @@ namespace tests
         {
             using var http = new HttpTest();
             string body = null;
-            http.Settings.BeforeCall = call => body = Gunzip(call.HttpRequestMessage.Content.ReadAsByteArrayAsync().Result);
+            http.Settings.BeforeCall = call => body = TestSupport.Gunzip(call.HttpRequestMessage.Content.ReadAsByteArrayAsync().Result);
             http.RespondWithJson(new { StatusCode = 400, CanBeSent = false, LocalizedResponseString = "Afvist" }, 400)
                 .RespondWithJson(new { StatusCode = 500, HasBeenSent = false, PublicId = "p1" }, 500)
                 .RespondWith("missing", 404);
@@ -88,7 +86,7 @@ namespace tests
         {
             using var http = new HttpTest();
             string body = null;
-            http.Settings.BeforeCall = call => body = Gunzip(call.HttpRequestMessage.Content.ReadAsByteArrayAsync().Result);
+            http.Settings.BeforeCall = call => body = TestSupport.Gunzip(call.HttpRequestMessage.Content.ReadAsByteArrayAsync().Result);
             http.RespondWithJson(new { }, 202).RespondWithJson(new { }, 400);
             var payload = new GatewayClient.LogClientEventPayload("http://gw.test/x", "s1", "c1",
                 new GatewayClient.LogClientEventPayloadEventType(GatewayClient.LogClientEventPayloadEventTypeType.NAGSCREEN_REJECT, "sender-1"));
@@ -110,12 +108,6 @@ namespace tests
             Assert.Contains("  Afsendt: Ja\n  Netværk: NemHandel (GATEWAY_SERVICE##net1)\n  C2 besked UUID: uuid-1\n  Offentligt ID: p1\n", send);
             Assert.Equal("https://gw.example/public-document-log/p1", Formatters.FormatSentMessagePublicUrl("p1", "https://gw.example/some/path"));
             Assert.Null(Formatters.FormatSentMessagePublicUrl("p1", " "));
-        }
-
-        private static string Gunzip(byte[] bytes)
-        {
-            using var reader = new StreamReader(new GZipStream(new MemoryStream(bytes), CompressionMode.Decompress));
-            return reader.ReadToEnd();
         }
     }
 }

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using System.Windows.Forms;
 using dk.zenlalin.common;
@@ -82,8 +80,7 @@ namespace tests
         private void CaptureEvents(HttpTest http) => http.Configure(settings => settings.BeforeCall = call =>
         {
             if (!call.Request.Url.Path.EndsWith("/api/log-client-event")) return;
-            using var body = new StreamReader(new GZipStream(call.HttpRequestMessage.Content.ReadAsStreamAsync().Result, CompressionMode.Decompress));
-            var payload = JsonConvert.DeserializeObject<GatewayClient.LogClientEventPayload>(body.ReadToEnd());
+            var payload = JsonConvert.DeserializeObject<GatewayClient.LogClientEventPayload>(Gunzip(call.HttpRequestMessage.Content.ReadAsByteArrayAsync().Result));
             lock (_events) _events.Add(payload.EventType.Type);
         });
     }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
@@ -64,6 +65,13 @@ namespace tests
 
         public static T Field<T>(object owner, string name) where T : class =>
             owner == null ? null : (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+
+        /// <summary>The text of a gzipped request body.</summary>
+        public static string Gunzip(byte[] bytes)
+        {
+            using var reader = new StreamReader(new GZipStream(new MemoryStream(bytes), CompressionMode.Decompress));
+            return reader.ReadToEnd();
+        }
 
         /// <summary>A file of the project's samples/ folder.</summary>
         public static string Sample(string name, [CallerFilePath] string sourceFile = "") =>
