@@ -7,7 +7,7 @@ set -e
 cd "$(dirname "$0")"
 
 dotnet build stubs/gateway/gateway.csproj -nologo -v q
-dotnet build 004_dkgovoiosiclientui/dk.gov.oiosi.client.ui.csproj -nologo -v q
+dotnet build dk.gov.oiosi.client.ui/dk.gov.oiosi.client.ui.csproj -nologo -v q
 
 GATEWAY_PORT=${GATEWAY_PORT:-5080}
 export GATEWAY_BASEURL="http://127.0.0.1:$GATEWAY_PORT/"
@@ -24,7 +24,7 @@ for i in $(seq 1 50); do
     sleep 0.2
 done
 
-CLIENT=004_dkgovoiosiclientui/bin/Debug/net48/dk.gov.oiosi.client.ui.exe
+CLIENT=dk.gov.oiosi.client.ui/bin/Debug/net48/dk.gov.oiosi.client.ui.exe
 set +e
 if [ -n "$DISPLAY" ]; then
     mono "$CLIENT"
