@@ -340,8 +340,8 @@ namespace dk.gov.oiosi.client.ui
                 
                 // Default configuration sections are set up before the update check and the
                 // message store are created.
-                var setSetupDefaultConfiguration = new SetupDefaultConfiguration(this);        //new setup default configuration class
-                setSetupDefaultConfiguration.SetupAllSections();
+                var setupDefaultConfiguration = new SetupDefaultConfiguration(this);        //new setup default configuration class
+                setupDefaultConfiguration.SetupAllSections();
 
                 // The update check runs on its own thread so that startup does not wait for it.
                 StartUpdateCheckInNewThread();
@@ -436,7 +436,7 @@ namespace dk.gov.oiosi.client.ui
         /// <summary>
         /// if no root certificate is available, display root certificate error message box.
         /// </summary>
-        private void RootCertificateerrorMessageBox()
+        private void RootCertificateErrorMessageBox()
         {
             // The dialog is shown on the UI thread through Invoke. The calling thread waits until
             // the dialog has closed and exit has been requested.
@@ -490,7 +490,7 @@ namespace dk.gov.oiosi.client.ui
             
             if (!foundValidRootCertificates)
             {
-                this.RootCertificateerrorMessageBox();
+                this.RootCertificateErrorMessageBox();
             }
 
             try
@@ -609,9 +609,9 @@ namespace dk.gov.oiosi.client.ui
 
         private void NemHandelValideringToolStripMenuItem_Click(object sender, System.EventArgs e)
         {
-            FileInfo directoryAssembly = new System.IO.FileInfo(Application.ExecutablePath);
+            FileInfo executableFile = new System.IO.FileInfo(Application.ExecutablePath);
             // The check tool is expected in the same folder as the client executable.
-            System.Diagnostics.Process.Start(Path.Combine(directoryAssembly.DirectoryName, "dk.zenlalin.edelivery.verify.Console.exe"));
+            System.Diagnostics.Process.Start(Path.Combine(executableFile.DirectoryName, "dk.zenlalin.edelivery.verify.Console.exe"));
         }
 
         private void NemHandelsregisteretToolStripMenuItem_Click(object sender, System.EventArgs e)

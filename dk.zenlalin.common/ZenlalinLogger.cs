@@ -46,23 +46,23 @@ namespace dk.zenlalin.common
             // Files whose last write is more than thirty days before now, in UTC, are deleted.
             var oldestWriteTime = DateTime.UtcNow - TimeSpan.FromDays(30);
 
-            var filesToLog = Directory.GetFiles(LoggingDirectory)
+            var filesToDelete = Directory.GetFiles(LoggingDirectory)
                 .Where(file => File.GetLastWriteTimeUtc(file) < oldestWriteTime)
                 .ToList()
                 .AsReadOnly();
 
-            foreach (var file in filesToLog)
+            foreach (var file in filesToDelete)
             {
                 File.Delete(file);
             }
 
             // The cleanup report is written only when something was deleted, so an empty run
             // leaves no log file.
-            if (filesToLog.Count > 0)
+            if (filesToDelete.Count > 0)
             {
                 WriteFile(
                     "logger-cleanup",
-                    new[] { "Deleted old log files:" }.Concat(filesToLog));
+                    new[] { "Deleted old log files:" }.Concat(filesToDelete));
             }
         }
     }

@@ -125,7 +125,7 @@ namespace dk.gov.oiosi.client.ui.Messages
             }
         }
 
-        private void OnDeleteClick(object sender, EventArgs fe)
+        private void OnDeleteClick(object sender, EventArgs e)
         {
             try
             {
@@ -138,7 +138,7 @@ namespace dk.gov.oiosi.client.ui.Messages
             }
         }
 
-        private void OnSendClick(object sender, EventArgs fe)
+        private void OnSendClick(object sender, EventArgs e)
         {
             try
             {
@@ -150,7 +150,7 @@ namespace dk.gov.oiosi.client.ui.Messages
             }
         }
 
-        private void OnShowClick(object sender, EventArgs fe)
+        private void OnShowClick(object sender, EventArgs e)
         {
             try
             {

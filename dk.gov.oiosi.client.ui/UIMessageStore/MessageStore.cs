@@ -95,10 +95,10 @@ namespace dk.gov.oiosi.client.ui.UIMessageStore
         /// <returns>the store's root-folders' tree-nodes</returns>
         public TreeNode[] GetRootTreeNodes()
         {
-            var folders = new TreeNode[_rootFolders.Count];
-            for (var i = 0; i < folders.Length; i++) folders[i] = _rootFolders[i].Node;
+            var nodes = new TreeNode[_rootFolders.Count];
+            for (var i = 0; i < nodes.Length; i++) nodes[i] = _rootFolders[i].Node;
 
-            return folders;
+            return nodes;
         }
 
         /// <summary>

@@ -49,21 +49,21 @@ namespace dk.gov.oiosi.client.ui.UIMessageStore
                         _rootFolders.Add(outBoxFolder);
 
 
-                        foreach (var message in outBoxFolder.GetCurrentChildFolders())
+                        foreach (var childFolder in outBoxFolder.GetCurrentChildFolders())
                         {
-                            switch (message.Name)
+                            switch (childFolder.Name)
                             {
                                 case UIFolder.NOTSEND:
-                                    _outboxFolder = message;
+                                    _outboxFolder = childFolder;
                                     break;
                                 case UIFolder.SENDING:
-                                    _sendingFolder = message;
+                                    _sendingFolder = childFolder;
                                     break;
                                 case UIFolder.SIGNED:
-                                    _signedFolder = message;
+                                    _signedFolder = childFolder;
                                     break;
                                 case UIFolder.RETURNED:
-                                    _returnedFolder = message;
+                                    _returnedFolder = childFolder;
                                     break;
                             }
                         }
