@@ -703,7 +703,7 @@ namespace dk.gov.oiosi.client.ui
             this.opsætningToolStripMenuItem.DropDownItems.AddRange(new ToolStripItem[] {
                 this.configurationToolStripMenuItem});
             this.opsætningToolStripMenuItem.Name = "opsætningToolStripMenuItem";
-            this.opsætningToolStripMenuItem.ShortcutKeyDisplayString = "Otyht";
+            this.opsætningToolStripMenuItem.ShortcutKeyDisplayString = "O";
             this.opsætningToolStripMenuItem.ShortcutKeys = Keys.Alt | Keys.O;
             this.opsætningToolStripMenuItem.Size = new Size(78, 20);
             this.opsætningToolStripMenuItem.Text = "Opsætning";
