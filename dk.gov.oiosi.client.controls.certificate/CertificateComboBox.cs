@@ -79,15 +79,12 @@ namespace dk.gov.oiosi.client.controls.certificate
                 // search.
                 if (selectedCertificate.SerialNumber?.Length == 0)
                     return;
-                var selectedCertificateSerialNumber = selectedCertificate.SerialNumber;
-                var selectedCertificateStoreLocation = selectedCertificate.StoreLocation;
-                var selectedCertificateStoreName = selectedCertificate.StoreName;
-                var lsSelectedCertificate = FindCertificate(selectedCertificateSerialNumber,
-                    selectedCertificateStoreLocation,
-                    selectedCertificateStoreName);
+                var matchingCertificate = FindCertificate(selectedCertificate.SerialNumber,
+                    selectedCertificate.StoreLocation,
+                    selectedCertificate.StoreName);
                 // With no match, the current selection is left as it is.
-                if (lsSelectedCertificate != null)
-                    cbCertificates.SelectedItem = lsSelectedCertificate;
+                if (matchingCertificate != null)
+                    cbCertificates.SelectedItem = matchingCertificate;
             }
         }
 
@@ -173,8 +170,7 @@ namespace dk.gov.oiosi.client.controls.certificate
             // The first 10 characters are taken as the date part, e.g. "31-12-2025 23:59:59" gives
             // "31-12-2025".
             var expireDate = certificate.Certificate.Certificate.GetExpirationDateString().Substring(0, 10);
-            var retVal = string.Format("{0} - Udløber: {1}", certificate.DisplayString, expireDate);
-            return retVal;
+            return string.Format("{0} - Udløber: {1}", certificate.DisplayString, expireDate);
         }
 
         protected override void Dispose(bool disposing)

@@ -78,8 +78,7 @@ namespace dk.gov.oiosi.client.ui.Messages
             // on the UI thread.
             if (InvokeRequired)
             {
-                var x = new UpdateValuesCallback(UpdateValues);
-                Invoke(x, new object[] { });
+                Invoke(new UpdateValuesCallback(UpdateValues), new object[] { });
             }
             else
             {
@@ -144,8 +143,7 @@ namespace dk.gov.oiosi.client.ui.Messages
                     lblRemarksHeader.Enabled = true;
 
                     // Empty lines are removed, so blank lines in the error text never show.
-                    string[] data = remarks.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
-                    txbxRemarksValue.Lines = data;
+                    txbxRemarksValue.Lines = remarks.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
                     // link til FAQ skal kun kunne ses plus har det givet mening at linke til url'en, hvis den er sat op i konfigurationsfilen.
                     if (!string.IsNullOrEmpty(ConfigurationManager.AppSettings["faqUrl"]))
                     {
@@ -255,8 +253,7 @@ namespace dk.gov.oiosi.client.ui.Messages
                 {
                     t.ScrollBars = ScrollBars.Horizontal;
                 }
-                
-                sender = t;
+
                 busy = false;
             }
 

@@ -80,9 +80,6 @@ namespace dk.gov.oiosi.client.ui.Messages
 
 			try
 			{
-				string documentName = message.Name;
-				string documentNamespace = message.DocumentNamespace;
-
 				Guid documentTypeGuid = message.DocumentTypeId;
 				DocumentTypeCollectionConfig docTypeConfigCollection =
 					ConfigurationHandler
@@ -198,7 +195,6 @@ namespace dk.gov.oiosi.client.ui.Messages
 
 		public void ShowMessageTransform(FileInfo documentFile, XslCompiledTransform transform)
 		{
-			System.IO.FileStream fs = null;
 			try
 			{
 				if (!_temporaryDirectory.Exists)
@@ -218,7 +214,7 @@ namespace dk.gov.oiosi.client.ui.Messages
 
 				// A new GUID per view keeps every rendering in its own file.
 				string temporaryFilePath = temporaryTransformDirectory.FullName + "temp"
-					+ Guid.NewGuid().ToString() + ".html"; ;
+					+ Guid.NewGuid().ToString() + ".html";
 
 				transform.Transform(documentFile.FullName, temporaryFilePath);
 				this._temporaryFilePaths.Add(temporaryFilePath);
@@ -229,13 +225,6 @@ namespace dk.gov.oiosi.client.ui.Messages
 			{
 				// Failures are shown in the browser as a page rather than thrown.
 				ShowErrorMessage(e.Message, e.StackTrace);
-			}
-			finally
-			{
-				if (fs != null)
-				{
-					fs.Close();
-				}
 			}
 		}
 
@@ -257,11 +246,7 @@ namespace dk.gov.oiosi.client.ui.Messages
 
 			XmlDocument doc = new XmlDocument();
 
-			System.IO.MemoryStream myMemoryStream;
-
-			myMemoryStream = new System.IO.MemoryStream();
-
-			_stream = myMemoryStream;
+			_stream = new System.IO.MemoryStream();
 
 			try
 			{
@@ -294,11 +279,11 @@ namespace dk.gov.oiosi.client.ui.Messages
 			// The name is a resource key in StyleSheets, either defaultss or errorss.
 			string resourceString = (string)new ResourceManager(typeof(StyleSheets)).GetObject(name);
 
-			XmlDocument errorDoc = new XmlDocument();
-			errorDoc.LoadXml(resourceString);
-			XslCompiledTransform errorTransform = new XslCompiledTransform();
-			errorTransform.Load(errorDoc);
-			return errorTransform;
+			XmlDocument stylesheetDocument = new XmlDocument();
+			stylesheetDocument.LoadXml(resourceString);
+			XslCompiledTransform stylesheetTransform = new XslCompiledTransform();
+			stylesheetTransform.Load(stylesheetDocument);
+			return stylesheetTransform;
 		}
 
 		/// <summary> 

@@ -748,7 +748,6 @@ namespace dk.gov.oiosi.client.ui.UIMessageStore
 
             private int FolderNameToIntValue(IFolder folder)
             {
-                var destinationName = folder.Name;
                 return 1;
             }
 

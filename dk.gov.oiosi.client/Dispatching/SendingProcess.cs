@@ -455,8 +455,7 @@ namespace dk.gov.oiosi.client.Dispatching
             {
                 // If the response has no signature validation proof, the send is reported as a
                 // failure of its own rather than as a missing key.
-                var signatureValidationProof = this.serverResponse.GetProperty<SignatureValidationProof>();
-                this.metadata.Data.SignatureValidationProof = signatureValidationProof;
+                this.metadata.Data.SignatureValidationProof = this.serverResponse.GetProperty<SignatureValidationProof>();
             }
             catch (System.Collections.Generic.KeyNotFoundException)
             {
@@ -594,7 +593,7 @@ namespace dk.gov.oiosi.client.Dispatching
 
         private void WaitForResend()
         {
-            DateTime endTime = DateTime.Now;
+            DateTime waitStartTime = DateTime.Now;
             // The wait uses the current interval, then the stored interval doubles up to the cap.
             // With an initial 60 and a maximum 600, the waits are 60, 120, 240, 480, 600, 600
             // seconds. An initial value above the cap is still used once in full.
@@ -612,7 +611,7 @@ namespace dk.gov.oiosi.client.Dispatching
             {
                 Thread.Sleep(1000);
 
-                TimeSpan elapsedTime = DateTime.Now - endTime;
+                TimeSpan elapsedTime = DateTime.Now - waitStartTime;
                 if (!this.askedToTerminate && elapsedTime < maxWaitTime)
                 {
                     continue;
@@ -769,8 +768,8 @@ namespace dk.gov.oiosi.client.Dispatching
                         case NetworkType.RASP_LOCAL:
                             try
                             {
-                                var prepared = success = this.Prepare_RASP_LOCAL(network);
-                                if (prepared)
+                                success = this.Prepare_RASP_LOCAL(network);
+                                if (success)
                                     preparedNetwork = network;
                                 // Here continue moves on to the next network in the foreach, not
                                 // out of the switch.

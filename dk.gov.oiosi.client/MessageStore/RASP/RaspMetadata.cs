@@ -488,9 +488,7 @@ namespace dk.gov.oiosi.client.MessageStore.RASP {
                     // lock is released.
                     _customProperties.Clear();
                     foreach (var pair in value) {
-                        var key = pair.Key;
-                        var val = pair.Value;
-                        _customProperties.Add(key, val);
+                        _customProperties.Add(pair.Key, pair.Value);
                     }
                 }
 
@@ -582,7 +580,7 @@ namespace dk.gov.oiosi.client.MessageStore.RASP {
             }
             StringBuilder builder = new StringBuilder();
 
-            dk.gov.oiosi.client.MessageStore.RASP.Errors.ExceptionTransformer exceptionTransformer = new ExceptionTransformer();
+            ExceptionTransformer exceptionTransformer = new ExceptionTransformer();
             foreach (string message in exceptionTransformer.TransformExceptionChain(ex)) {
                 builder.Append(message);
                 builder.Append("\n");
@@ -613,10 +611,9 @@ namespace dk.gov.oiosi.client.MessageStore.RASP {
                 List<String> lines = new List<String>();
 
                 if (innerException is PrepareException prepareException) {
-                    string networkLabel = prepareException.Network.Label;
                     // The trailing "\n" plus the join below leaves a blank line under the network
                     // label.
-                    lines.Add("NETVÆRK: " + networkLabel + "\n");
+                    lines.Add("NETVÆRK: " + prepareException.Network.Label + "\n");
                 }
 
                 foreach (string message in transformer.TransformExceptionChain(innerException)) {
@@ -701,8 +698,7 @@ namespace dk.gov.oiosi.client.MessageStore.RASP {
             // rather than an exception.
             if (String.IsNullOrWhiteSpace(SendDocumentResponseJson)) { return null; }
             try {
-                var result = JsonConvert.DeserializeObject<GatewaySendDocumentResult>(SendDocumentResponseJson);
-                return result;
+                return JsonConvert.DeserializeObject<GatewaySendDocumentResult>(SendDocumentResponseJson);
             }
             catch (Exception) {
                 return null;
@@ -710,8 +706,7 @@ namespace dk.gov.oiosi.client.MessageStore.RASP {
         }
 
         public String GetPublicId() {
-            var jsonResult = GetGatewayResult();
-            var publicId = jsonResult?.PublicId;
+            var publicId = GetGatewayResult()?.PublicId;
             // Null when there is no gateway result or the id is blank, so callers never receive an
             // empty id.
             if (publicId == null ||String.IsNullOrWhiteSpace(publicId)) { return null; }
