@@ -11,7 +11,7 @@ using Xunit;
 
 namespace tests
 {
-    /// <summary>Part 001's gateway jobs; Flurl's HttpTest answers in the gateway's place.</summary>
+    /// <summary>The gateway client's jobs; Flurl's HttpTest answers in the gateway's place.</summary>
     public class GatewayClientTests
     {
         [Fact]

@@ -25,7 +25,7 @@ using static tests.TestSupport;
 namespace tests
 {
     /// <summary>
-    /// The main window (part 004) started as the program starts it, on a store in a temporary folder;
+    /// The main window started as the program starts it, on a store in a temporary folder;
     /// the gateway's whoami is set in advance and HttpTest answers the other calls.
     /// </summary>
     public class MainWindowTests : IDisposable

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace tests
 {
-    /// <summary>Part 001's per-user settings under HKCU\Software\Zenlalin\Klient and its log folder.</summary>
+    /// <summary>The per-user settings under HKCU\Software\Zenlalin\Klient and the log folder.</summary>
     public class RegistryAndLoggerTests
     {
         private const string KeyPath = @"Software\Zenlalin\Klient";

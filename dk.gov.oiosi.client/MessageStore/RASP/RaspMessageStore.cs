@@ -119,7 +119,7 @@ namespace dk.gov.oiosi.client.MessageStore.RASP {
                 FileSystemMetadata<RaspMetadata> fsMetadata = new FileSystemMetadata<RaspMetadata>(id, name, group, rMetadata);
 
                 _messageStore.Insert(document, fsMetadata);
-                // update document size to the actual size of the file on the disk: - inserted in-line rather than delegated to call-back
+                // update document size to the actual size of the file on the disk
                 if (fsMetadata.DocumentSize != rMetadata.DocumentSize) {
                     rMetadata.DocumentSize = fsMetadata.DocumentSize;
                     _messageStore.Update(fsMetadata);
@@ -384,7 +384,7 @@ namespace dk.gov.oiosi.client.MessageStore.RASP {
 
             Message newMessage = new Message(metadata, parent, this._messageStore);
 
-            // getting actual document size: inserted in-line rather than delegated to call-back
+            // getting actual document size
             if (metadata.DocumentSize != metadata.Data.DocumentSize) {
                 metadata.Data.DocumentSize = metadata.DocumentSize;
                 _messageStore.Update(metadata);
